@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Torbelix.Automation.Mobile.Client.Models;
+using Torbelix.Automation.Pcl.Common.Models;
+
+namespace Torbelix.Automation.Client.Data
+{
+    public static class DevicesHelper
+    {
+        public static IEnumerable<DeviceModel> GetAllDevices()
+        {
+            // With no hub selected this returns null rather than an empty sequence, so callers
+            // must check for null.
+            var hub = App.SelecedHub;
+            if (hub == null)
+                return null;
+            return App.Database.GetAllDevices(hub);
+        }
+        public static IDictionary<int, DeviceModel> GetDevicesDictionary()
+        {
+            IEnumerable<DeviceModel> devices = GetAllDevices();
+            if (devices == null)
+                return null;
+
+            // Only controllers and sensors of these nine types are kept; every other device type
+            // is left out.
+            var temp = devices.Where(d => (d.DeviceType == DeviceType.DoorController)
+                                          || (d.DeviceType == DeviceType.LightingController)
+                                          || (d.DeviceType == DeviceType.MotionSensor)
+                                          || (d.DeviceType == DeviceType.SmokeDetectorSensor)
+                                          || (d.DeviceType == DeviceType.CarbonMonoxideSensor)
+                                          || (d.DeviceType == DeviceType.DoorSensor)
+                                          || (d.DeviceType == DeviceType.FireSprinklerController)
+                                          || (d.DeviceType == DeviceType.Siren)
+                                          || (d.DeviceType == DeviceType.WindowOpenLevelController)).ToList();
+
+            // Keys are the zero-based position in the filtered list, not device ids, so three
+            // matching devices get keys 0, 1 and 2.
+            var deviceDictionary = new Dictionary<int, DeviceModel>();
+            // Each item is added once under a distinct index, so Add never meets a duplicate key.
+            for (int i = 0; i < temp.Count(); i++)
+            {
+                deviceDictionary.Add(i, temp.ElementAt(i));
+            }
+
+            return deviceDictionary;
+        }
+    }
+}
