@@ -325,7 +325,7 @@ namespace Torbelix.Automation.Pcl.Common.Models
         {
             get {
                
-                if (DevicePointType == DevicePointType.Relay) {
+                if (DevicePointType == DevicePointType.On_Off) {
                     return OnOffState == true ? "ON" : "OFF";
                 }
 

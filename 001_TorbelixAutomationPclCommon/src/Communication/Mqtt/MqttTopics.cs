@@ -93,11 +93,11 @@ namespace Torbelix.Automation.Pcl.Common.Communication.Mqtt
         /// <summary>
         /// The hubId argument defaults to the empty string. A type that uses a slot therefore
         /// produces a topic with an empty segment when no id is given, for example
-        /// "torbelix//command/device". Both none and any type without a case return null.
+        /// "torbelix//command/device". Both Unknown and any type without a case return null.
         /// </summary>
         public static string ToMqttTopic(this MqttTopicType topicType, string hubId = "")
         {
-            if (topicType == MqttTopicType.none)
+            if (topicType == MqttTopicType.Unknown)
                 return null;
 
             switch (topicType)

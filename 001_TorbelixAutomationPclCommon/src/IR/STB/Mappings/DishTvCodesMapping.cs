@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Torbelix.Automation.Pcl.Common.IR.STB.Enums;
+using Torbelix.Automation.Pcl.Common.IR.STB;
 
 namespace Torbelix.Automation.Pcl.Common.IR.STB.Mappings
 {

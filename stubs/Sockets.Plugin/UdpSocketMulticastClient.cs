@@ -1,0 +1,87 @@
+// Replacement for the SocketsForPCL package (assembly Sockets.Plugin), which is not served: the
+// UdpSocketMulticastClient members that UdpMulticastService calls, written for this project over
+// System.Net.Sockets. It joins a real multicast group, loops datagrams back to the other members on
+// this machine and sends to the group; a member does not hear its own datagrams.
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Sockets.Plugin.Abstractions;
+
+namespace Sockets.Plugin
+{
+    public class UdpSocketMulticastClient : IDisposable
+    {
+        private UdpClient client;
+        private UdpClient sender;
+        private IPEndPoint group;
+
+        public int TTL { get; set; } = 1;
+
+        public event EventHandler<UdpSocketMessageReceivedEventArgs> MessageReceived;
+
+        /// <summary>
+        /// Binds the port (shared with other members on this machine), joins the group and starts
+        /// receiving.
+        /// </summary>
+        public Task JoinMulticastGroupAsync(string multicastAddress, int port)
+        {
+            var address = IPAddress.Parse(multicastAddress);
+            var socket = new UdpClient(AddressFamily.InterNetwork);
+            socket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            socket.Client.Bind(new IPEndPoint(IPAddress.Any, port));
+            socket.JoinMulticastGroup(address, TTL);
+            // Sending from a socket of its own gives this member a port of its own, by which its
+            // looped-back datagrams are told apart from those of other members on this machine.
+            sender = new UdpClient(new IPEndPoint(IPAddress.Any, 0)) { MulticastLoopback = true, Ttl = (short)TTL };
+            client = socket;
+            group = new IPEndPoint(address, port);
+            Task.Run(() => ReceiveLoop(socket));
+            return Task.CompletedTask;
+        }
+
+        public async Task SendMulticastAsync(byte[] data)
+        {
+            if (client == null)
+            {
+                throw new InvalidOperationException("The client has not joined a multicast group.");
+            }
+            await sender.SendAsync(data, data.Length, group);
+        }
+
+        private async Task ReceiveLoop(UdpClient socket)
+        {
+            while (true)
+            {
+                UdpReceiveResult result;
+                try
+                {
+                    result = await socket.ReceiveAsync();
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                catch (SocketException)
+                {
+                    return;
+                }
+                if (result.RemoteEndPoint.Port == ((IPEndPoint)sender.Client.LocalEndPoint).Port)
+                {
+                    continue;
+                }
+                MessageReceived?.Invoke(this, new UdpSocketMessageReceivedEventArgs(
+                    result.RemoteEndPoint.Address.ToString(),
+                    result.RemoteEndPoint.Port.ToString(),
+                    result.Buffer));
+            }
+        }
+
+        public void Dispose()
+        {
+            client?.Dispose();
+            sender?.Dispose();
+            client = null;
+        }
+    }
+}
