@@ -22,7 +22,7 @@ namespace Torbelix.Automation.Client
 		/// </summary>
 		void HookActions(Action<TorbelixMqttMessage> onMessageRecived, Action onConnectionClosed);
 		void UnhookActions();
-		void SubscribeForMessages(string[] topics);
-		void UnsubscribeForMessages(string[] topics);
+		void SubscribeForMessages(params string[] topics);
+		void UnsubscribeForMessages(params string[] topics);
 	}
 }

@@ -25,7 +25,7 @@ namespace Torbelix.Automation.Client
 		void HookActions(Action onConnectionClosed);
         void HookActions(Action<DeviceMessageBase> onMessageRecived, Action onConnectionClosed);
 		void UnhookActions();
-		void SubscribeForMessages(string[] topics);
-		void UnsubscribeForMessages(string[] topics);
+		void SubscribeForMessages(params string[] topics);
+		void UnsubscribeForMessages(params string[] topics);
 	}
 }

@@ -1,6 +1,4 @@
 using Torbelix.Automation.Pcl.Common.Communication.Messages;
-using Torbelix.Automation.Pcl.Common.Communication.Requests;
-using Torbelix.Automation.Pcl.Common.Dto.Responses;
 using Newtonsoft.Json;
 using System.Net.Http;
 

@@ -23,17 +23,17 @@ namespace Torbelix.Automation.Client.Data
             if (devices == null)
                 return null;
 
-            // Only controllers and sensors of these nine types are kept; every other device type
-            // is left out.
-            var temp = devices.Where(d => (d.DeviceType == DeviceType.DoorController)
-                                          || (d.DeviceType == DeviceType.LightingController)
+            // Only switches, dimmers and boards of these types, and MotionSensor, are kept; every
+            // other device type is left out.
+            var temp = devices.Where(d => (d.DeviceType == DeviceType.LP_On_Off)
+                                          || (d.DeviceType == DeviceType.HP_On_Off)
                                           || (d.DeviceType == DeviceType.MotionSensor)
-                                          || (d.DeviceType == DeviceType.SmokeDetectorSensor)
-                                          || (d.DeviceType == DeviceType.CarbonMonoxideSensor)
-                                          || (d.DeviceType == DeviceType.DoorSensor)
-                                          || (d.DeviceType == DeviceType.FireSprinklerController)
-                                          || (d.DeviceType == DeviceType.Siren)
-                                          || (d.DeviceType == DeviceType.WindowOpenLevelController)).ToList();
+                                          || (d.DeviceType == DeviceType.Dimmer)
+                                          || (d.DeviceType == DeviceType.SmartTouchBoard)
+                                          || (d.DeviceType == DeviceType.ESP_HP_OnOff)
+                                          || (d.DeviceType == DeviceType.ESP_LP_OnOff)
+                                          || (d.DeviceType == DeviceType.ESP_Dimmer)
+                                          || (d.DeviceType == DeviceType.ESP_TouchBoard)).ToList();
 
             // Keys are the zero-based position in the filtered list, not device ids, so three
             // matching devices get keys 0, 1 and 2.

@@ -1,6 +1,5 @@
 using Torbelix.Automation.Client.Communication.Mqtt;
 using Torbelix.Automation.Pcl.Common.Communication.Messages;
-using Torbelix.Automation.Pcl.Common.TelemetryServices.Event;
 using System;
 using System.Threading.Tasks;
 

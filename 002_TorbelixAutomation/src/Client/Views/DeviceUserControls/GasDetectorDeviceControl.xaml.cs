@@ -124,13 +124,13 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
             if (e == null)
                 return;
 
-            if (e.DeviceType != DeviceType.GasDetector)
+            if (e.DeviceType != DeviceType.ESP_GasLeakageDetector)
                 return;
 
             // Both alert types are handled as EspDeviceAlertMessage, and any message that is not
             // one is ignored.
-            if (e.MessageType == DeviceMessageType.EspDeviceAlert ||
-                e.MessageType == DeviceMessageType.PoolDeviceAlert)
+            if (e.MessageType == DeviceMessageType.DeviceAlert ||
+                e.MessageType == DeviceMessageType.DeviceInfoReplied)
             {
                 var espAlertMsg = e as EspDeviceAlertMessage;
                 if (espAlertMsg == null)

@@ -129,10 +129,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                             act.DeviceName = actDevice.Name;
                         }
 
-                        // Point types other than OnOff and Dimmer keep their PointName unchanged.
+                        // Point types other than On_Off and Dimmer keep their PointName unchanged.
                         switch (act.DevicePointType)
                         {
-                            case DevicePointType.OnOff:
+                            case DevicePointType.On_Off:
                                 act.PointName = "On Off Switch";
                                 break;
                             case DevicePointType.Dimmer:

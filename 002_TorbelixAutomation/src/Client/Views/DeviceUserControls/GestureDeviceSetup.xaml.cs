@@ -4,10 +4,7 @@ using Torbelix.Automation.Mobile.Client.Models;
 using Torbelix.Automation.Pcl.Common.Models;
 using Newtonsoft.Json;
 using Xamarin.Forms;
-using Torbelix.Automation.Client.Services;
 using Torbelix.Automation.Mobile.Client.Communication;
-using Torbelix.Automation.Mobile.Client.Communication.Http;
-using Torbelix.Automation.Mobile.Client.Models.HOO;
 using Torbelix.Automation.Mobile.Client.Views;
 using Torbelix.Automation.Client.Communication.Mqtt;
 

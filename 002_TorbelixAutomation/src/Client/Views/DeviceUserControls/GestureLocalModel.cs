@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Torbelix.Automation.Mobile.Client.Communication.Http;
 using Torbelix.Automation.Mobile.Client.Models;
 using Torbelix.Automation.Pcl.Common.Models;
 

@@ -6,13 +6,10 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Torbelix.Automation.Mobile.Client.Views;
 using Torbelix.Automation.Mobile.Client.Models;
-using Torbelix.Automation.Mobile.Client.Communication.Http;
 using Torbelix.Automation.Mobile.Client.Communication;
-using Torbelix.Automation.Mobile.Client.Constants;
 using Torbelix.Automation.Mobile.Client;
 using Torbelix.Automation.Mobile.Client.Controls;
 using Torbelix.Automation.Client.Views.Fonts;
-using Torbelix.Automation.Mobile.Client.Services;
 
 namespace Torbelix.Automation.Client.Views.DeviceUserControls
 {

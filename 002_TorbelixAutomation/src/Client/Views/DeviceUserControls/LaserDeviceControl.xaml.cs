@@ -137,12 +137,12 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private void MqttService_MessageRecieved(object sender, DeviceMessageBase e)
         {
-            if (e == null || e.DeviceType != DeviceType.laserSensor)
+            if (e == null || e.DeviceType != DeviceType.ESP_LaserDevice)
                 return;
 
             //feedback
-            if (e.MessageType == DeviceMessageType.EspDeviceAlertStatus ||
-                e.MessageType == DeviceMessageType.SpecificDeviceStatus
+            if (e.MessageType == DeviceMessageType.DeviceAlert ||
+                e.MessageType == DeviceMessageType.DeviceInfoReplied
                 )
             {
                 // Both status message types are handled only when they arrive as

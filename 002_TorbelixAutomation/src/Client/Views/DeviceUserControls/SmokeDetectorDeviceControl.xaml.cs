@@ -134,12 +134,12 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private void MqttService_MessageRecieved(object sender, DeviceMessageBase e)
         {
-            if (e == null || e.DeviceType != DeviceType.Alert)
+            if (e == null || e.DeviceType != DeviceType.ESP_SmokeDetector)
             {
                 return;
             }
 
-            if (e.MessageType == DeviceMessageType.DeviceAlertMessage || e.MessageType == DeviceMessageType.DeviceInfoMessage)
+            if (e.MessageType == DeviceMessageType.DeviceAlert || e.MessageType == DeviceMessageType.DeviceInfoReplied)
             {
                 var espAlertMsg = e as EspDeviceAlertMessage;
 

@@ -172,7 +172,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         {
             if (e == null) return;
 
-            if (e.MessageType == DeviceMessageType.ThermostatStatus || e.MessageType == DeviceMessageType.DeviceInfo)
+            if (e.MessageType == DeviceMessageType.DeviceStateInfo || e.MessageType == DeviceMessageType.DeviceInfoReplied)
             {
                 var thermostatMessage = e as EspThermostatMessage;
                 if (thermostatMessage == null) return;

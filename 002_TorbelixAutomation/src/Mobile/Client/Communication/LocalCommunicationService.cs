@@ -64,7 +64,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
 
         public void OnMessageReceived(TorbelixMqttMessage message)
         {
-            if (message.MessageType == TorbelixMqttMessageType.DeviceInfo)
+            if (message.MessageType == TorbelixMqttMessageType.DeviceRegReplied)
             {
                 var device = message.Device;       
 
@@ -127,7 +127,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
             var message = new TorbelixMqttMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = TorbelixMqttMessageType.ControlDevice,
+                MessageType = TorbelixMqttMessageType.DeviceCommand,
                 Device = new DeviceInfo
                 {
                     HostName = model.DeviceName,
@@ -146,7 +146,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
             var message = new TorbelixMqttMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = TorbelixMqttMessageType.ControlDevice,
+                MessageType = TorbelixMqttMessageType.DeviceCommand,
                 Device = new DeviceInfo
                 {
                     HostName = model.DeviceName,
@@ -166,7 +166,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
             // addressed back to this app.
             var message = new TorbelixMqttMessage
             {
-                MessageType = TorbelixMqttMessageType.RegisterDevice,
+                MessageType = TorbelixMqttMessageType.DeviceRegRequested,
                 ClientId = clientId
             };
 
@@ -186,7 +186,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
                 {
                     ClientId = clientId,
                     DestinationId = d.UniqueId,
-                    MessageType = TorbelixMqttMessageType.DeviceInfoRequest
+                    MessageType = TorbelixMqttMessageType.DeviceInfoRequested
                 };
 
                 PublishMessage("dc2d/device/info", message);
@@ -212,7 +212,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
                 DestinationId = deviceUniqueId,
                 Code = code,
                 Protocol = protocol,
-                MessageType = TorbelixMqttMessageType.ControlDevice,
+                MessageType = TorbelixMqttMessageType.DeviceCommand,
                 Bits = bitLength
             };
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Torbelix.Automation.Mobile.Client;
-using Torbelix.Automation.Mobile.Client.Helpers;
 using Torbelix.Automation.Pcl.Common.IR.STB;
 using Torbelix.Automation.Pcl.Common.Models;
 using Xamarin.Forms;

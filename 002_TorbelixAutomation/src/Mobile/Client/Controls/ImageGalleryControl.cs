@@ -2,6 +2,7 @@ using Torbelix.Automation.Mobile.Client.Models;
 using System.Collections;
 using System.Collections.Generic;
 using Xamarin.Forms;
+using XLabs.Forms.Controls;
 
 namespace Torbelix.Automation.Mobile.Client.Controls
 {

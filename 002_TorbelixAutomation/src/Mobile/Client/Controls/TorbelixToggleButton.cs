@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using Xamarin.Forms;
-using XLabs.Forms.Controls;
+using ImageButton = XLabs.Forms.Controls.ImageButton;
 
 namespace Torbelix.Automation.Mobile.Client.Controls
 {

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using XLabs.Forms.Controls;
+using ImageButton = XLabs.Forms.Controls.ImageButton;
 
 namespace Torbelix.Automation.Mobile.Client.Controls
 {

@@ -56,15 +56,15 @@ namespace Torbelix.Automation.Mobile.Client.Data
 
         void InsertIrProfiles(){
             var profiles = new List<IrDeviceProfile>(){
-                new IrDeviceProfile{ ProfileType = IRProfileType.SkyBoxPowerOn,
-                                     Protocol =  StbIRProtocolType.Nec, 
+                new IrDeviceProfile{ ProfileType = IRProfileType.STB_TataSky,
+                                     Protocol =  StbIRProtocolType.RC6, 
                                      Bits = 32},
 
-                   new IrDeviceProfile{ ProfileType = IRProfileType.ThirdPartySetupCommand,
-                                     Protocol =  StbIRProtocolType.Unknown, 
+                   new IrDeviceProfile{ ProfileType = IRProfileType.STB_AirtelTv,
+                                     Protocol =  StbIRProtocolType.None, 
                                      Bits = 0},
-                     new IrDeviceProfile{ ProfileType = IRProfileType.tvSetupCommand,
-                                     Protocol =  StbIRProtocolType.Unknown, 
+                     new IrDeviceProfile{ ProfileType = IRProfileType.STB_DishTv,
+                                     Protocol =  StbIRProtocolType.None, 
                                      Bits = 0},
             };
             InsertRecords(profiles);    

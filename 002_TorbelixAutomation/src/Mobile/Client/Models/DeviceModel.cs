@@ -29,52 +29,52 @@ namespace Torbelix.Automation.Mobile.Client.Models
                 if (string.IsNullOrWhiteSpace(this.DeviceImage))
                 {
                     
-                    if (deviceType == DeviceType.SmartBoard)
+                    if (deviceType == DeviceType.SmartTouchBoard)
                     {
                         this.DeviceImage =  "smartBoard.png";
                     }
-                    else if (deviceType == DeviceType.SmartRelay || deviceType == DeviceType.Relay)
+                    else if (deviceType == DeviceType.HP_On_Off || deviceType == DeviceType.ESP_HP_OnOff)
                     {
                         this.DeviceImage = "hpRelay.png";
                     }
-                    else if (deviceType == DeviceType.SmartDimmer || deviceType == DeviceType.TriacDimmer)
+                    else if (deviceType == DeviceType.Dimmer || deviceType == DeviceType.ESP_Dimmer)
                     {
                         // Dimmers use the same image as relays.
                         this.DeviceImage = "hpRelay.png";
                     }
-                    else if (deviceType == DeviceType.IrDevice)
+                    else if (deviceType == DeviceType.ESP_STB_IR)
                     {
                         this.DeviceImage = "irDevice_50.png";
                     }
-                    else if (deviceType == DeviceType.SB50 || deviceType == DeviceType.SB50US)
+                    else if (deviceType == DeviceType.ESP_TouchBoard || deviceType == DeviceType.ESP_BoardController)
                     {
                         this.DeviceImage = "sb50.png";
                     }
-                    else if (deviceType == DeviceType.TempratureSensor)
+                    else if (deviceType == DeviceType.ESP_AC_Thermostat)
                     {
                         this.DeviceImage = "thermostat_50.png";
                     }
-					else if (deviceType == DeviceType.LaserDetector)
+					else if (deviceType == DeviceType.ESP_LaserDevice)
 					{
 						this.DeviceImage = "laser_50.png";
 					}
-					else if (deviceType == DeviceType.GasSensor)
+					else if (deviceType == DeviceType.ESP_GasLeakageDetector)
 					{
 						this.DeviceImage = "gas_50.png";
 					}
-					else if (deviceType == DeviceType.SmokeSensor)
+					else if (deviceType == DeviceType.ESP_SmokeDetector)
 					{
 						this.DeviceImage = "smoke_50.png";
 					}
-					else if (deviceType == DeviceType.GestureDevice)
+					else if (deviceType == DeviceType.GestureSensor)
                     {
                         this.DeviceImage = "gesture_50.png";
                     }
-					else if (deviceType == DeviceType.IrBlaster)
+					else if (deviceType == DeviceType.IRBlaster)
 					{
 						this.DeviceImage = "Irblaster_50.png";
 					}
-					else if (deviceType == DeviceType.IrGesture)
+					else if (deviceType == DeviceType.GestureSensor_IRBlaster)
 					{
 						this.DeviceImage = "ir_gesture_50.png";
 					}

@@ -37,19 +37,19 @@ namespace Torbelix.Automation.Mobile.Client.Models
 			{
 				if (string.IsNullOrWhiteSpace(_name))
 				{
-					if (_pointType == DevicePointType.OnOffSwitch)
+					if (_pointType == DevicePointType.On_Off)
 						return "On Off Switch";
 					else if (_pointType == DevicePointType.Dimmer)
 						return "Dimmer";
-					else if (_pointType == DevicePointType.TataSky)
+					else if (_pointType == DevicePointType.IR_STB_TataSky)
 						return "Tata Sky";
-					else if (_pointType == DevicePointType.AirtelTv)
+					else if (_pointType == DevicePointType.IR_STB_Airtel)
 						return "Airtel Tv";
-					else if (_pointType == DevicePointType.DishTv)
+					else if (_pointType == DevicePointType.IR_STB_DishTv)
 						return "Dish Tv";
-					else if (_pointType == DevicePointType.Videocon)
+					else if (_pointType == DevicePointType.IR_STB_VedioconDth)
 						return "Videocon D2H";
-					else if (_pointType == DevicePointType.EnableAlerts)
+					else if (_pointType == DevicePointType.Alert_On_Off)
 						return "Enable Alerts";
 				}
 				return _name;
@@ -81,7 +81,7 @@ namespace Torbelix.Automation.Mobile.Client.Models
 				{
 					return "Unknown";
 				}
-				else if (PointType == DevicePointType.OnOffSwitch)
+				else if (PointType == DevicePointType.On_Off)
 				{
 					return State ? "ON" : "OFF";
 				}
@@ -98,23 +98,23 @@ namespace Torbelix.Automation.Mobile.Client.Models
 		{
 			get
 			{
-				if (_pointType == DevicePointType.OnOffSwitch)
+				if (_pointType == DevicePointType.On_Off)
 				{
 					return "onoff_50.png";
 				}
-				else if (_pointType == DevicePointType.Dimmer || _pointType == DevicePointType.Temprature)
+				else if (_pointType == DevicePointType.Dimmer || _pointType == DevicePointType.Thermostat)
 				{
 					return "dimmer_50.png";
 				}
-				else if (_pointType == DevicePointType.TataSky)
+				else if (_pointType == DevicePointType.IR_STB_TataSky)
 				{
 					return "tatasky_60.png";
 				}
-				else if (_pointType == DevicePointType.AirtelTv)
+				else if (_pointType == DevicePointType.IR_STB_Airtel)
 				{
 					return "airtel_50.png";
 				}
-				else if (_pointType == DevicePointType.DishTv)
+				else if (_pointType == DevicePointType.IR_STB_DishTv)
 				{
 					return "dt_50.png";
 				}

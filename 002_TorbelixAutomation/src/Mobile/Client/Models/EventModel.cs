@@ -89,9 +89,9 @@ namespace Torbelix.Automation.Mobile.Client.Models
         {
             get
             {
-                if (DevicePointType == DevicePointType.OnOffSwitch)
+                if (DevicePointType == DevicePointType.On_Off)
                     return OnOffState ? "ON" : "OFF";
-                if (DevicePointType == DevicePointType.Dimmer || DevicePointType == DevicePointType.Temprature)
+                if (DevicePointType == DevicePointType.Dimmer || DevicePointType == DevicePointType.Thermostat)
                     return DimmLevel.ToString() + "%";
                 return string.Empty;
 

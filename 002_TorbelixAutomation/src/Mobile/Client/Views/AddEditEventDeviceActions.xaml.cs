@@ -101,15 +101,15 @@ namespace Torbelix.Automation.Mobile.Client.Views
         private View GetDevicePointView(DevicePointModel model)
         {
             DataTemplate template = null;
-            if (model.PointType == Pcl.Common.Models.DevicePointType.ToggleSwitch)
+            if (model.PointType == Pcl.Common.Models.DevicePointType.On_Off)
             {
                 template = Resources["onOffSwitchDataTemplate"] as DataTemplate;
             }
-            else if (model.PointType == Pcl.Common.Models.DevicePointType.Dimming)
+            else if (model.PointType == Pcl.Common.Models.DevicePointType.Dimmer)
             {
                 template = Resources["dimmerSwitchDataTemplate"] as DataTemplate;
             }
-            else if (model.PointType == Pcl.Common.Models.DevicePointType.WhiteLite)
+            else if (model.PointType == Pcl.Common.Models.DevicePointType.Wl_Dimmer)
             {
                 template = Resources["wlDimmerSwitchDataTemplate"] as DataTemplate;
             }

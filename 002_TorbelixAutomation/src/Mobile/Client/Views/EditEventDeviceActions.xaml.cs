@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Torbelix.Automation.Pcl.Common.Models;
 using Torbelix.Automation.Mobile.Client.Models;
-using Torbelix.Automation.Mobile.Client.Extensions;
 
 namespace Torbelix.Automation.Mobile.Client.Views
 {
@@ -99,15 +98,15 @@ namespace Torbelix.Automation.Mobile.Client.Views
 
 			// Point types with no matching template are skipped; both dimmer kinds share the 0 to
 			// 100 slider layout.
-			if (model.PointType == DevicePointType.ON_OFF_SWITCH)
+			if (model.PointType == DevicePointType.On_Off)
 			{
 				template = Resources["onOffSwitchDataTemplate"] as DataTemplate;
 			}
-			else if (model.PointType == DevicePointType.DIMMER_SWITCH)
+			else if (model.PointType == DevicePointType.Dimmer)
 			{
 				template = Resources["dimmerSwitchDataTemplate"] as DataTemplate;
 			}
-			else if (model.PointType == DevicePointType.WHITELIGHT_DIMMER_SWITCH)
+			else if (model.PointType == DevicePointType.Wl_Dimmer)
 			{
 				template = Resources["wlDimmerSwitchDataTemplate"] as DataTemplate;
 			}

@@ -68,7 +68,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 			{
 				return;
 			}
-			if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.TataSky)
+			if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.IR_STB_TataSky)
 			{
 				uint[] rawCodes = TataSkyRawCodesMapping.GetCode(buttonType);
 				if (rawCodes != null && rawCodes.Length > 0)
@@ -76,7 +76,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 					__mqttService.SendIrCodeMessage(rawCodes, TataSkyRawCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, TataSkyRawCodesMapping.BitLength);
 				}
 			}
-			else if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.AirtelTv)
+			else if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.IR_STB_Airtel)
 			{
 				uint[] rawCodes = AirtelCodesMapping.GetCode(buttonType);
 				if (rawCodes != null && rawCodes.Length > 0)
@@ -84,7 +84,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 					__mqttService.SendIrCodeMessage(rawCodes, AirtelCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, AirtelCodesMapping.BitLength);
 				}
 			}
-			else if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.DishTv)
+			else if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.IR_STB_DishTv)
 			{
 				uint[] rawCodes = DishTvCodesMapping.GetCode(buttonType);
 				if (rawCodes != null && rawCodes.Length > 0)

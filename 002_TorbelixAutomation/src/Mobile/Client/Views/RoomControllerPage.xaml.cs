@@ -5,10 +5,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Torbelix.Automation.Mobile.Client.Communication.Mqtt;
 using Torbelix.Automation.Mobile.Client.Models;
-using Torbelix.Automation.Mobile.Client.Common;
 using Torbelix.Automation.Mobile.Client.Controls;
-using Torbelix.Automation.Mobile.Client.CustomViews;
-using Torbelix.Automation.Mobile.Client.Services;
 using Torbelix.Automation.Client.Communication.Mqtt;
 using Torbelix.Automation.Pcl.Common.Communication.Messages;
 using Torbelix.Automation.Pcl.Common.Mqtt.Messages;
@@ -63,7 +60,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
                 _mqttService.SendRoomDevicesInfoRequest(new List<DeviceModel>() { deviceModel });
                 // An IR transmitter is expected to send no state answer, so no busy overlay or
                 // timeout is started for it.
-                if (deviceModel.DeviceType != DeviceType.IRTransmitter)
+                if (deviceModel.DeviceType != DeviceType.ESP_STB_IR)
                 {
                     ToggleBusy(true);
                     Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
@@ -196,8 +193,8 @@ namespace Torbelix.Automation.Mobile.Client.Views
         {
             if (message == null || DeviceCollection == null) return;
 
-            if (message.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.DeviceInfoUpdate ||
-                message.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.DeviceInfoRequest)
+            if (message.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.DeviceStateInfo ||
+                message.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.DeviceInfoReplied)
             {
                 // Client ids are compared without case. A message for any other device, or one
                 // with no client id, is ignored.
@@ -258,35 +255,35 @@ namespace Torbelix.Automation.Mobile.Client.Views
         private View GetDevicePointView(DevicePointModel model, DeviceModel device)
         {
             DataTemplate dTemplate = null;
-            if (device.DeviceType == DeviceType.OnOffSwitch)
+            if (device.DeviceType == DeviceType.SmartTouchBoard)
             {
-                if (model.PointType == DevicePointType.OnOffSwitch)
+                if (model.PointType == DevicePointType.On_Off)
                     dTemplate = Resources["onOffSwitchDataTemplate"] as DataTemplate;
-                else if (model.PointType == DevicePointType.DimmerSwitch)
+                else if (model.PointType == DevicePointType.Dimmer)
                     dTemplate = Resources["dimmerSwitchDataTemplate"] as DataTemplate;
             }
-            else if (device.DeviceType == DeviceType.IRTransmitter)
+            else if (device.DeviceType == DeviceType.ESP_STB_IR)
             {
-                if (model.PointType == DevicePointType.Tv || model.PointType == DevicePointType.Fan || model.PointType == DevicePointType.AC)
+                if (model.PointType == DevicePointType.IR_STB_TataSky || model.PointType == DevicePointType.IR_STB_Airtel || model.PointType == DevicePointType.IR_STB_DishTv)
                     dTemplate = Resources["IRDeviceDataTemplate"] as DataTemplate;
             }
-            else if (device.DeviceType == DeviceType.EspHp)
+            else if (device.DeviceType == DeviceType.ESP_HP_OnOff)
             {
-                if (model.PointType == DevicePointType.OnOffSwitch)
+                if (model.PointType == DevicePointType.On_Off)
                     dTemplate = Resources["espHPOnOffSwitchDataTemplate"] as DataTemplate;
             }
-            else if (device.DeviceType == DeviceType.IRTransceiver)
+            else if (device.DeviceType == DeviceType.ESP_Dimmer)
             {
-                if (model.PointType == DevicePointType.OnOffSwitch)
+                if (model.PointType == DevicePointType.On_Off)
                     dTemplate = Resources["onOffSwitchDataTemplate"] as DataTemplate;
-                else if (model.PointType == DevicePointType.WlDimmerSwitch)
+                else if (model.PointType == DevicePointType.Wl_Dimmer)
                     dTemplate = Resources["wlDimmerSwitchDataTemplate"] as DataTemplate;
             }
-            else if (device.DeviceType == DeviceType.NfPlug)
+            else if (device.DeviceType == DeviceType.ESP_TouchBoard)
             {
-                if (model.PointType == DevicePointType.OnOffSwitch)
+                if (model.PointType == DevicePointType.On_Off)
                     dTemplate = Resources["onOffSwitchDataTemplate"] as DataTemplate;
-                else if (model.PointType == DevicePointType.DimmerSwitch)
+                else if (model.PointType == DevicePointType.Dimmer)
                     dTemplate = Resources["dimmerSwitchDataTemplate"] as DataTemplate;
             }
             // A device type and point type pair with no template here produces no view.
@@ -403,16 +400,16 @@ namespace Torbelix.Automation.Mobile.Client.Views
         {
             if (message == null || DeviceCollection == null) return;
 
-            if (message.MessageType == TorbelixMqttMessageType.HpDeviceInfoResponse ||
-                message.MessageType == TorbelixMqttMessageType.HpDeviceInfoUpdate)
+            if (message.MessageType == TorbelixMqttMessageType.DeviceInfoReplied ||
+                message.MessageType == TorbelixMqttMessageType.DeviceStateInfo)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     lock (_lock)
                     {
-                        // For EspHp devices the state is taken from the first point of the model
+                        // For ESP_HP_OnOff devices the state is taken from the first point of the model
                         // whose host name matches.
-                        var model = DeviceCollection.FirstOrDefault(ld => ld.HostName == message.HostName && ld.DeviceType == DeviceType.EspHp);
+                        var model = DeviceCollection.FirstOrDefault(ld => ld.HostName == message.HostName && ld.DeviceType == DeviceType.ESP_HP_OnOff);
                         if (model != null)
                         {
                             var dpModel = model.Points.FirstOrDefault();

@@ -57,35 +57,35 @@ namespace Torbelix.Automation.Mobile.Client.Views
 				{
 					// Each known device type opens its own control page with the device as its
 					// binding context. Any other type falls back to RoomControllerPage.
-					if (selected.DeviceType == DeviceType.ThermostatEffectEnableControl)
+					if (selected.DeviceType == DeviceType.ESP_AC_Thermostat)
 					{
 						await this.Navigation.PushAsync(new ThermostatDeviceControl()
 						{
 							BindingContext = selected
 						});
 					}
-					else if (selected.DeviceType == DeviceType.LaserSentinel)
+					else if (selected.DeviceType == DeviceType.ESP_LaserDevice)
 					{
 						await this.Navigation.PushAsync(new LaserDeviceControl()
 						{
 							BindingContext = selected
 						});
 					}
-					else if (selected.DeviceType == DeviceType.GasDetectorDeviceControl)
+					else if (selected.DeviceType == DeviceType.ESP_GasLeakageDetector)
 					{
 						await this.Navigation.PushAsync(new GasDetectorDeviceControl()
 						{
 							BindingContext = selected
 						});
 					}
-					else if (selected.DeviceType == DeviceType.SmokeDetectorDeviceControl)
+					else if (selected.DeviceType == DeviceType.ESP_SmokeDetector)
 					{
 						await this.Navigation.PushAsync(new SmokeDetectorDeviceControl()
 						{
 							BindingContext = selected
 						});
 					}
-                    else if(selected.DeviceType == DeviceType.GestureDeviceControl)
+                    else if(selected.DeviceType == DeviceType.GestureSensor)
                     {
                         // This control is the only one that also receives the device through its
                         // constructor.

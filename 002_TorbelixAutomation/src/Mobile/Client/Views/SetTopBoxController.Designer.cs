@@ -32,19 +32,19 @@ namespace Torbelix.Automation.Mobile.Client.Views {
 
             devicePointModel = this.BindingContext as DevicePointModel;
             
-            if (devicePointModel.PointType == DevicePointType.TataSkyPoint)
+            if (devicePointModel.PointType == DevicePointType.IR_STB_TataSky)
             {
                 Title = "TataSky Controller";
             }
-            else if (devicePointModel.PointType == DevicePointType.DishTvPoint)
+            else if (devicePointModel.PointType == DevicePointType.IR_STB_DishTv)
             {
                 Title = "DishTv Controller";
             }
-            else if (devicePointModel.PointType == DevicePointType.AirtelTvPoint)
+            else if (devicePointModel.PointType == DevicePointType.IR_STB_Airtel)
             {
                 Title = "AirtelTv Controller";
             }
-            else if (devicePointModel.PointType == DevicePointType.VideoconD2HPoint)
+            else if (devicePointModel.PointType == DevicePointType.IR_STB_VedioconDth)
             {
                 Title = "Videocon D2H Controller";
             }
@@ -84,7 +84,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
         {
             if (this.devicePointModel == null || __mqttService == null) return;
 
-            if (this.devicePointModel.PointType == DevicePointType.TataSkyPoint)
+            if (this.devicePointModel.PointType == DevicePointType.IR_STB_TataSky)
             {
                 uint[] code = TataSkyRawCodesMapping.GetCode(buttonType);
                 if (code != null && code.Length > 0)
@@ -92,7 +92,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
                     __mqttService.SendIrCodeMessage(code, TataSkyRawCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, TataSkyRawCodesMapping.BitLength);
                 }
             }
-            else if (this.devicePointModel.PointType == DevicePointType.AirtelTvPoint)
+            else if (this.devicePointModel.PointType == DevicePointType.IR_STB_Airtel)
             {
                 uint[] code = AirtelCodesMapping.GetCode(buttonType);
                 if (code != null && code.Length > 0)
@@ -100,7 +100,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
                     __mqttService.SendIrCodeMessage(code, AirtelCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, AirtelCodesMapping.BitLength);
                 }
             }
-            else if (this.devicePointModel.PointType == DevicePointType.DishTvPoint)
+            else if (this.devicePointModel.PointType == DevicePointType.IR_STB_DishTv)
             {
                 uint[] code = DishTvCodesMapping.GetCode(buttonType);
                 if (code != null && code.Length > 0)

@@ -97,7 +97,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		/// </summary>
 		private void OnMqttServiceMessageRecieved(object sender, DeviceMessageBase e)
 		{
-			if (e is EspDeviceMessage && e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.System)
+			if (e is EspDeviceMessage && e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.HubInfoReply)
 			{
 				Device.BeginInvokeOnMainThread(() => { App.ConnectionStatus = ConnectionStatus.Connected; Application.Current.MainPage = new MainPage(); });
 				IMqttServiceBase mqttService = sender as IMqttServiceBase;
@@ -142,7 +142,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 					// device opens a new main screen.
 					service.MessageRecieved += (object s, DeviceMessageBase e) =>
 					{
-						if (e is EspDeviceMessage && e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.System)
+						if (e is EspDeviceMessage && e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.HubInfoReply)
 						{
 							Device.BeginInvokeOnMainThread(() => { App.ConnectionStatus = ConnectionStatus.Connected; Application.Current.MainPage = new MainPage(); });
 						}

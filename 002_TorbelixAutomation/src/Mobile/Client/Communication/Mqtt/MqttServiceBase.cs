@@ -84,12 +84,12 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             SubClient.SubscribeForMessages(
                 new[]
                 {
-                    MqttTopics.ToMqttTopic(MqttTopicType.SnsrAlert, _hubId),
-                    MqttTopics.ToMqttTopic(MqttTopicType.DevInfo, _hubId),
-                    MqttTopics.ToMqttTopic(MqttTopicType.DevStt, _hubId),
-                    MqttTopics.ToMqttTopic(MqttTopicType.HubInfoResponse, _hubId),
-                    MqttTopics.ToMqttTopic(MqttTopicType.EventCtlResponse, _hubId),
-                    MqttTopics.ToMqttTopic(MqttTopicType.GestureEventCtlResponse, _hubId)
+                    MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceInfoFeedback, _hubId),
+                    MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceRegistrationReply, _hubId),
+                    MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DevicePointInfoFeedback, _hubId),
+                    MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_HubInfoReply, _hubId),
+                    MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_EventInfo, _hubId),
+                    MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_GestureEventInfo, _hubId)
                 }
             );
         }
@@ -103,12 +103,12 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             }
             // These topics mirror SubcribeForMessages one for one.
             SubClient.UnsubscribeForMessages(
-                MqttTopics.ToMqttTopic(MqttTopicType.SnsrAlert, _hubId),
-                MqttTopics.ToMqttTopic(MqttTopicType.DevInfo, _hubId),
-                MqttTopics.ToMqttTopic(MqttTopicType.DevStt, _hubId),
-                MqttTopics.ToMqttTopic(MqttTopicType.HubInfoResponse, _hubId),
-                MqttTopics.ToMqttTopic(MqttTopicType.EventCtlResponse, _hubId),
-                MqttTopics.ToMqttTopic(MqttTopicType.GestureEventCtlResponse, _hubId)
+                MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceInfoFeedback, _hubId),
+                MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceRegistrationReply, _hubId),
+                MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DevicePointInfoFeedback, _hubId),
+                MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_HubInfoReply, _hubId),
+                MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_EventInfo, _hubId),
+                MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_GestureEventInfo, _hubId)
             );
         }
 
@@ -121,7 +121,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 return;
             }
 
-            if ( message.MessageType == DeviceMessageType.DevInfoResponse )
+            if ( message.MessageType == DeviceMessageType.DeviceRegReplied )
             {
                 if ( message is ManagedDeviceMessage mMessage )
                 {
@@ -149,10 +149,10 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 }
                 else if ( message is EspDeviceMessage espMessage )
                 {
-                    if ( espMessage.DeviceType == DeviceType.Light )
+                    if ( espMessage.DeviceType == DeviceType.Esp_Rgb_Controller )
                     {
-                        // A Light announcement is expanded into three points on pins 1 to 3. Only
-                        // the on/off point starts active; color and brightness start inactive.
+                        // An Esp_Rgb_Controller announcement is expanded into three points on pins 1 to 3.
+                        // Only the on/off point starts active; color and brightness start inactive.
                         var device = new DeviceInfo
                         {
                             DeviceType = espMessage.DeviceType,
@@ -164,21 +164,21 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                                 new DevicePointInfo
                                 {
                                     DeviceName = espMessage.HostName,
-                                    PointType = DevicePointType.Light,
+                                    PointType = DevicePointType.On_Off,
                                     IsActive = true,
                                     Pin = 1
                                 },
                                 new DevicePointInfo
                                 {
                                     DeviceName = espMessage.HostName,
-                                    PointType = DevicePointType.LightColor,
+                                    PointType = DevicePointType.RGB,
                                     IsActive = false,
                                     Pin = 2
                                 },
                                 new DevicePointInfo
                                 {
                                     DeviceName = espMessage.HostName,
-                                    PointType = DevicePointType.LightBrightness,
+                                    PointType = DevicePointType.Dimmer,
                                     IsActive = false,
                                     Pin = 3
                                 }
@@ -196,7 +196,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                                 App.Database.SaveDevice( device );
                             } );
                     }
-                    else if ( espMessage.DeviceType == DeviceType.Light_WlDimmer )
+                    else if ( espMessage.DeviceType == DeviceType.ESP_Dimmer )
                     {
                         // A wireless dimmer is stored with a single active point on pin 1.
                         var device = new DeviceInfo
@@ -210,7 +210,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                                 new DevicePointInfo
                                 {
                                     DeviceName = espMessage.HostName,
-                                    PointType = DevicePointType.Light_WlDimmer,
+                                    PointType = DevicePointType.Wl_Dimmer,
                                     IsActive = true,
                                     Pin = 1
                                 }
@@ -227,11 +227,11 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                             } );
 
                     }
-                    else if ( espMessage.DeviceType == DeviceType.STB ||
-                             espMessage.DeviceType == DeviceType.TV ||
-                             espMessage.DeviceType == DeviceType.DVD )
+                    else if ( espMessage.DeviceType == DeviceType.ESP_STB_IR ||
+                             espMessage.DeviceType == DeviceType.ESP_AC_Controller ||
+                             espMessage.DeviceType == DeviceType.IRBlaster )
                     {
-                        // Set-top boxes, TVs and DVD players share one point type, with a single
+                        // STB IR, AC controller and IR blaster devices share one point type, with a single
                         // active point on pin 1.
                         var device = new DeviceInfo
                         {
@@ -244,7 +244,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                                 new DevicePointInfo()
                                 {
                                     DeviceName = espMessage.HostName,
-                                    PointType = DevicePointType.StbTvDvd,
+                                    PointType = DevicePointType.GenericIR_Blaster,
                                     IsActive = true,
                                     Pin = 1
                                 }
@@ -273,7 +273,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                             {
                                 new DevicePointInfo()
                                 {
-                                    PointType = DevicePointType.GestureSensor,
+                                    PointType = DevicePointType.Gesture,
                                     IsActive = true,
                                     Pin = 1
                                 }
@@ -290,7 +290,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                         } );
                 }
 
-                // The toast runs for every DevInfoResponse that was not returned early above,
+                // The toast runs for every DeviceRegReplied that was not returned early above,
                 // including Esp messages whose device type matches none of the branches, which are
                 // shown but not saved.
                 Device.BeginInvokeOnMainThread(
@@ -353,7 +353,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new ManagedDeviceMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DevCommand,
+                MessageType = DeviceMessageType.DeviceCommand,
                 ClientId = _clientId,
                 DestinationId = model.ParentDeviceUniqueId,
                 Device = new DeviceInfo()
@@ -372,7 +372,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                     }
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevCommand, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, _hubId), message);
         }
 
         /// <summary>Sets the dimmer command.</summary>
@@ -384,7 +384,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new ManagedDeviceMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DevCommand,
+                MessageType = DeviceMessageType.DeviceCommand,
                 ClientId = _clientId,
                 DestinationId = model.ParentDeviceUniqueId,
                 Device = new DeviceInfo()
@@ -403,7 +403,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                     }
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevCommand, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, _hubId), message);
         }
 
         /// <summary>
@@ -411,11 +411,11 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
         /// </summary>
         public void SetWl_DimmerCommand( DevicePointModel model )
         {
-            // This is the same as SetDimmerCommand but tagged LightDimmer.
+            // This is the same as SetDimmerCommand but tagged Wl_Dimmer.
             var message = new ManagedDeviceMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DevCommand,
+                MessageType = DeviceMessageType.DeviceCommand,
                 ClientId = _clientId,
                 DestinationId = model.ParentDeviceUniqueId,
                 Device = new DeviceInfo()
@@ -425,7 +425,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                     {
                         new DevicePointInfo()
                         {
-                            PointType = DevicePointType.LightDimmer,
+                            PointType = DevicePointType.Wl_Dimmer,
                             DeviceName = model.DeviceName,
                             Pin = model.Pin,
                             DimmerSteps = model.DimmerSteps,
@@ -434,7 +434,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                     }
                 }
             };
-            PublishMessage( MqttTopics.ToMqttTopic( MqttTopicType.DevCommand, _hubId ), message );
+            PublishMessage( MqttTopics.ToMqttTopic( MqttTopicType.ClientToHub_DeviceCommand, _hubId ), message );
         }
 
         /// <summary>Sends the ir code message.</summary>
@@ -452,11 +452,11 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 DestinationId = deviceUniqueId,
                 Code = code,
                 Protocol = protocol,
-                MessageType = DeviceMessageType.DevCommand,
+                MessageType = DeviceMessageType.DeviceCommand,
                 Bits = bitLength,
                 CodeLength = code.Length
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevCommand, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, _hubId), message);
         }
 
         /// <summary>Sends the device registration request.</summary>
@@ -465,10 +465,10 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new ManagedDeviceMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DevInfoRequest,
+                MessageType = DeviceMessageType.DeviceRegRequested,
                 ClientId = _clientId
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevInfoRequest, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceRegistrationReq, _hubId), message);
         }
 
         /// <summary>Sends the room devices information request.</summary>
@@ -482,9 +482,9 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 {
                     ClientId = _clientId,
                     DestinationId = d.UniqueId,
-                    MessageType = DeviceMessageType.DevFetchInfo
+                    MessageType = DeviceMessageType.DeviceInfoRequested
                 };
-                PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevCommand, _hubId), deviceInfoFetchMessage);
+                PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, _hubId), deviceInfoFetchMessage);
             }
         }
 
@@ -499,7 +499,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 MessageType = DeviceMessageType.HubInfoRequest,
                 ClientId = _clientId
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.HubInfoRequest, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_HubInfoRequest, _hubId), message);
         }
 
         public void SendThermostatCommand( DeviceModel model, bool state, int setTemperature )
@@ -507,13 +507,13 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new EspThermostatMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DevCommand,
+                MessageType = DeviceMessageType.DeviceCommand,
                 ClientId = _clientId,
                 DestinationId = model.UniqueId,
                 State = state,
                 Temperature = setTemperature
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevCommand, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, _hubId), message);
         }
 
         public void SendLaserAlertOnOffCommand( DeviceModel model, bool state )
@@ -523,13 +523,13 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new EspDeviceAlertMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DevCommand,
+                MessageType = DeviceMessageType.DeviceCommand,
                 ClientId = _clientId,
                 DestinationId = model.UniqueId,
                 EnableAlerts = state,
                 AlertState = state
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.DevCommand, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, _hubId), message);
         }
 
         public void SendNewEventData(EventModel eventModel)
@@ -537,14 +537,14 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new EventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.NewEvent,
+                MessageType = DeviceMessageType.Event_New,
                 ClientId = _clientId,
                 Events = new List<EventModelInfo>
                 {
                     ToEventInfo(eventModel)
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.EventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_EventRequest, _hubId), message);
         }
 
         public void SendDeleteEvent(EventModel eventModel)
@@ -552,28 +552,28 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new EventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DeleteEvent,
+                MessageType = DeviceMessageType.Event_Delete,
                 ClientId = _clientId,
                 Events = new List<EventModelInfo>
                 {
                     ToEventInfo(eventModel, true)
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.EventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_EventRequest, _hubId), message);
         }
         public void SendDeleteEvent( EventModelInfo eventModelInfo )
         {
             var message = new EventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DeleteEvent,
+                MessageType = DeviceMessageType.Event_Delete,
                 ClientId = _clientId,
                 Events = new List<EventModelInfo>
                 {
                     eventModelInfo
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.EventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_EventRequest, _hubId), message);
         }
 
         public void SendGetEventsRequest()
@@ -581,10 +581,10 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new EventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.GetEvents,
+                MessageType = DeviceMessageType.Events_Get,
                 ClientId = _clientId
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.EventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_EventRequest, _hubId), message);
         }
 
         /// <summary>
@@ -679,11 +679,11 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new GestureEventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.GetGestureEvents,
+                MessageType = DeviceMessageType.GestureEvents_Get,
                 ClientId = _clientId,
                 DeviceUniueId = deviceUniqueId
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.GestureEventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_GestureEventRequest, _hubId), message);
         }
 
         public void SendNewGestureEventData( GestureEventInfo eventModel )
@@ -691,14 +691,14 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new GestureEventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.NewGestureEvent,
+                MessageType = DeviceMessageType.GestureEvent_New,
                 ClientId = _clientId,
                 GestureEvents = new List<GestureEventInfo>
                 {
                     eventModel
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.GestureEventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_GestureEventRequest, _hubId), message);
         }
 
         public void SendDeleteGestureEvent( GestureEventInfo eventModel )
@@ -706,14 +706,14 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new GestureEventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.DeleteGestureEvent,
+                MessageType = DeviceMessageType.GestureEvent_Delete,
                 ClientId = _clientId,
                 GestureEvents = new List<GestureEventInfo>
                 {
                     eventModel
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.GestureEventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_GestureEventRequest, _hubId), message);
         }
 
         public void SendUpdateGestureEvent( GestureEventInfo eventModel )
@@ -721,14 +721,14 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
             var message = new GestureEventMessage
             {
                 MessageId = Guid.NewGuid().ToString(),
-                MessageType = DeviceMessageType.UpdateGestureNameWithId,
+                MessageType = DeviceMessageType.GestureEvents_Update,
                 ClientId = _clientId,
                 GestureEvents = new List<GestureEventInfo>
                 {
                     eventModel
                 }
             };
-            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.GestureEventCtl, _hubId), message);
+            PublishMessage(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_GestureEventRequest, _hubId), message);
         }
     }
 }
