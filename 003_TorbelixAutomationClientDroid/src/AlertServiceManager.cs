@@ -3,7 +3,7 @@ using Android.Content;
 using Torbelix.Automation.Client.Droid.Services;
 using System;
 using System.Linq;
-using XLabs.Platform.Services;
+[assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.AlertServiceManager))]
 
 namespace Torbelix.Automation.Client.Droid
 {

@@ -1,7 +1,6 @@
-using Torbelix.Automation.Client.Common.DependencyInterfaces;
 using System;
 using Xamarin.Forms;
-using Torbelix.Automation.Client.Common;
+[assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.AppService))]
 
 namespace Torbelix.Automation.Client.Droid
 {

@@ -4,6 +4,7 @@ using Android.Net.Nsd;
 using Android.Runtime;
 using Java.Lang;
 using System;
+[assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.HubResolver))]
 
 namespace Torbelix.Automation.Client.Droid
 {

@@ -1,9 +1,8 @@
-using Torbelix.Automation.Client.Common;
-using Torbelix.Automation.Client.Models;
 using Torbelix.Automation.Pcl.Common.Communication.Messages;
 using System;
 using System.Threading.Tasks;
 using uPLibrary.Networking.M2Mqtt;
+[assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.MqttCommClientService))]
 
 namespace Torbelix.Automation.Client.Droid
 {
@@ -124,7 +123,7 @@ namespace Torbelix.Automation.Client.Droid
         /// <summary>
         /// Ignored silently when not connected or when the list is null or empty.
         /// </summary>
-        public void SubscribeForMessages(string[] topics)
+        public void SubscribeForMessages(params string[] topics)
         {
             if (mqttClient == null || !mqttClient.IsConnected)
             {
@@ -145,7 +144,7 @@ namespace Torbelix.Automation.Client.Droid
             mqttClient.Subscribe(topics, qosLevels.ToArray());
         }
 
-        public void UnsubscribeForMessages(string[] topics)
+        public void UnsubscribeForMessages(params string[] topics)
         {
             if (mqttClient == null || !mqttClient.IsConnected)
             {

@@ -1,8 +1,8 @@
-using Torbelix.Automation.Client.Models;
 using Torbelix.Automation.Pcl.Common.Mqtt.Messages;
 using System;
 using System.Threading.Tasks;
 using uPLibrary.Networking.M2Mqtt;
+[assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.MqttCommunicationService))]
 
 namespace Torbelix.Automation.Client.Droid
 {
@@ -89,7 +89,7 @@ namespace Torbelix.Automation.Client.Droid
             return await Task.Run(() => Stop());
         }
 
-        public void SubscribeForMessages(string[] topics)
+        public void SubscribeForMessages(params string[] topics)
         {
             if (mqttClient == null || !mqttClient.IsConnected)
                 return;
@@ -108,7 +108,7 @@ namespace Torbelix.Automation.Client.Droid
             mqttClient.Subscribe(topics, qosLevels.ToArray());
         }
 
-        public void UnsubscribeForMessages(string[] topics)
+        public void UnsubscribeForMessages(params string[] topics)
         {
             if (mqttClient == null || !mqttClient.IsConnected)
                 return;

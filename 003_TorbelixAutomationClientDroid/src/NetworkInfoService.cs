@@ -1,8 +1,8 @@
 using Android.Content;
 using Android.Telephony;
-using Torbelix.Automation.Client.Common.DependencyInterfaces;
 using System;
 using System.Threading.Tasks;
+[assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.NetworkInfoService))]
 
 namespace Torbelix.Automation.Client.Droid
 {

@@ -520,6 +520,15 @@ namespace Torbelix.Automation.Client.Droid
 			// aapt resource value: 0x7f0200aa
 			public const int notification_template_icon_bg = 2130837674;
 			
+			// aapt resource value: 0x7f0200ab
+			public const int ic_stat_notify = 2130837675;
+			
+			// aapt resource value: 0x7f0200ac
+			public const int ic_stat_notify2 = 2130837676;
+			
+			// aapt resource value: 0x7f0200ad
+			public const int ic_stat_started = 2130837677;
+			
 			static Drawable()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

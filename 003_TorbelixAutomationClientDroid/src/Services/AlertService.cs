@@ -63,7 +63,7 @@ namespace Torbelix.Automation.Client.Droid.Services
 
             var title = "Homewise Alert";
 
-            if (m.DeviceType == Pcl.Common.Models.DeviceType.ContactSensor)
+            if (m.DeviceType == Pcl.Common.Models.DeviceType.ESP_LaserDevice)
             {
                 // Break beam sensor
                 title = "Homewise Laser Security";
@@ -71,13 +71,13 @@ namespace Torbelix.Automation.Client.Droid.Services
                 // keep their own AlertMessage under the generic title.
                 m.AlertMessage = "Laser security breached!";
             }
-            else if (m.DeviceType == Pcl.Common.Models.DeviceType.GasDetector)
+            else if (m.DeviceType == Pcl.Common.Models.DeviceType.ESP_GasLeakageDetector)
             {
                 // Gas detector
                 title = "Homewise Gas Detector";
                 m.AlertMessage = "Gas detected!";
             }
-            else if (m.DeviceType == Pcl.Common.Models.DeviceType.SmokeDetector)
+            else if (m.DeviceType == Pcl.Common.Models.DeviceType.ESP_SmokeDetector)
             {
                 // Smoke detector
                 title = "Homewise Smoke Detector";
@@ -311,7 +311,7 @@ namespace Torbelix.Automation.Client.Droid.Services
 
             // Only Event messages that are EspDeviceAlertMessage instances are forwarded;
             // everything else is dropped.
-            if (e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.Event)
+            if (e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.DeviceAlert)
             {
                 var m = e as Pcl.Common.Communication.Messages.EspDeviceAlertMessage;
                 if (m != null)

@@ -4,7 +4,7 @@ using Torbelix.Automation.Mobile.Client.Views.Converters;
 using Torbelix.Automation.Pcl.Common.Models;
 using Xunit;
 
-namespace Torbelix.Automation.Tests.App
+namespace Torbelix.Automation.Tests.Models
 {
     public class AppModelRuleTests
     {
