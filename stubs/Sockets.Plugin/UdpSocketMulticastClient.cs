@@ -5,6 +5,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Sockets.Plugin.Abstractions;
 
@@ -36,7 +37,8 @@ namespace Sockets.Plugin
             sender = new UdpClient(new IPEndPoint(IPAddress.Any, 0)) { MulticastLoopback = true, Ttl = (short)TTL };
             client = socket;
             group = new IPEndPoint(address, port);
-            Task.Run(() => ReceiveLoop(socket));
+            // A thread of its own, so that datagrams are delivered however busy the thread pool is.
+            new Thread(() => ReceiveLoop(socket)) { IsBackground = true }.Start();
             return Task.CompletedTask;
         }
 
@@ -49,14 +51,15 @@ namespace Sockets.Plugin
             await sender.SendAsync(data, data.Length, group);
         }
 
-        private async Task ReceiveLoop(UdpClient socket)
+        private void ReceiveLoop(UdpClient socket)
         {
             while (true)
             {
-                UdpReceiveResult result;
+                var remote = new IPEndPoint(IPAddress.Any, 0);
+                byte[] buffer;
                 try
                 {
-                    result = await socket.ReceiveAsync();
+                    buffer = socket.Receive(ref remote);
                 }
                 catch (ObjectDisposedException)
                 {
@@ -66,14 +69,14 @@ namespace Sockets.Plugin
                 {
                     return;
                 }
-                if (result.RemoteEndPoint.Port == ((IPEndPoint)sender.Client.LocalEndPoint).Port)
+                if (remote.Port == ((IPEndPoint)sender.Client.LocalEndPoint).Port)
                 {
                     continue;
                 }
                 MessageReceived?.Invoke(this, new UdpSocketMessageReceivedEventArgs(
-                    result.RemoteEndPoint.Address.ToString(),
-                    result.RemoteEndPoint.Port.ToString(),
-                    result.Buffer));
+                    remote.Address.ToString(),
+                    remote.Port.ToString(),
+                    buffer));
             }
         }
 

@@ -31,7 +31,8 @@ namespace Torbelix.Automation.Tests.Droid
     public static class AppHost
     {
         static readonly Lazy<Task> Started = new Lazy<Task>(StartAsync);
-        static MqttServer broker;
+        /// <summary>The hub's broker, in process.</summary>
+        public static MqttServer Broker { get; private set; }
 
         /// <summary>Every message published to the broker, by anyone, in order.</summary>
         public static readonly BlockingCollection<(string Topic, byte[] Payload)> Published = new BlockingCollection<(string, byte[])>();
@@ -42,14 +43,14 @@ namespace Torbelix.Automation.Tests.Droid
             Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("HOME", home);
 
-            broker = new MqttServerFactory().CreateMqttServer(new MqttServerOptionsBuilder()
+            Broker = new MqttServerFactory().CreateMqttServer(new MqttServerOptionsBuilder()
                 .WithDefaultEndpoint().WithDefaultEndpointBoundIPAddress(IPAddress.Loopback).WithDefaultEndpointPort(1883).Build());
-            broker.InterceptingPublishAsync += e =>
+            Broker.InterceptingPublishAsync += e =>
             {
                 Published.Add((e.ApplicationMessage.Topic, e.ApplicationMessage.Payload.ToArray()));
                 return Task.CompletedTask;
             };
-            await broker.StartAsync();
+            await Broker.StartAsync();
 
             new Thread(() => ActivityThread.Main(typeof(MainActivity))) { IsBackground = true, Name = "main" }.Start();
             while (!Forms.IsInitialized)
@@ -116,7 +117,7 @@ namespace Torbelix.Automation.Tests.Droid
 
         /// <summary>Publishes to the broker as the hub or a device would.</summary>
         public static Task Publish(string topic, DeviceMessageBase message) =>
-            broker.InjectApplicationMessage(new InjectedMqttApplicationMessage(
+            Broker.InjectApplicationMessage(new InjectedMqttApplicationMessage(
                 new MqttApplicationMessageBuilder().WithTopic(topic).WithPayload(message.ToBytes()).Build()) { SenderClientId = "hub" });
 
         /// <summary>The next message the app publishes on the topic, read as the hub reads it.</summary>

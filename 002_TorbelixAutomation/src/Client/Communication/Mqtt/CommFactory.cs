@@ -30,6 +30,9 @@ namespace Torbelix.Automation.Client.Communication.Mqtt
 
         private static ICloudMqttService CloudMqttService { get; set; }
 
+        /// <summary>The hub that the cached services were made for.</summary>
+        private static HubModel ServicesHub { get; set; }
+
         /// <summary>
         /// Returns null when no hub is selected or the hub has no IP address. With getNew the
         /// cached service is stopped and dropped first. A cached service is reused only while it is
@@ -84,6 +87,21 @@ namespace Torbelix.Automation.Client.Communication.Mqtt
         /// </summary>
         public static async Task<IMqttServiceBase> GetMqttService(bool getNew = false)
         {
+            // Services made for another hub are stopped, not reused.
+            if (SelectedHub != ServicesHub)
+            {
+                ServicesHub = SelectedHub;
+                if (LocalMqttService != null)
+                {
+                    await LocalMqttService.StopAsync();
+                    LocalMqttService = null;
+                }
+                if (CloudMqttService != null)
+                {
+                    await CloudMqttService.StopAsync();
+                    CloudMqttService = null;
+                }
+            }
             if (App.UseCloudComm)
             {
                 return await GetCloudMqttService(getNew);

@@ -500,13 +500,13 @@ namespace Torbelix.Automation.Mobile.Client.Data
                 // down the update path, even when it has never been stored.
                 if(roomModel.IsNew && roomModel.Id <= 0) {
                     // In SQLite-net, Insert returns the row count and assigns the generated key to
-                    // the model's primary-key property. roomId is therefore normally 1 rather than
-                    // the new room id, and devices get RoomId 1 instead of roomModel.Id.
+                    // the model's primary-key property, so devices take the new room's Id from
+                    // roomModel.Id once the insert has added a row.
                     var roomId = InsertRecordAndGetId(roomModel);
                      if(roomId >0 && roomModel.Devices != null) {
                         
                         foreach (var device in roomModel.Devices) {
-                            device.RoomId = roomId;
+                            device.RoomId = roomModel.Id;
                             UpdateRecord(device);
                         }
                     }

@@ -17,9 +17,8 @@ namespace Torbelix.Automation.Mobile.Client.Views
             InitializeComponent();
 
             ToolbarItem btnOk = null;
-            // Only iOS gets a toolbar save button; other platforms must trigger OnSaveEvent
-            // elsewhere.
-            if (Device.OS == TargetPlatform.iOS)
+            // iOS and Android get a toolbar save button.
+            if (Device.OS == TargetPlatform.iOS || Device.OS == TargetPlatform.Android)
             {
                 btnOk = new ToolbarItem("save", "ok", () =>
                 {

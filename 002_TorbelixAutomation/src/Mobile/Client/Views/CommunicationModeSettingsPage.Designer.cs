@@ -22,6 +22,8 @@ namespace Torbelix.Automation.Mobile.Client.Views {
 
             Client.App.AlertServiceStatusChanged -= App_AlertServiceStatusChanged;
             Client.App.AlertServiceStatusChanged += App_AlertServiceStatusChanged;
+            Client.App.CommModeChanged -= App_CommModeChanged;
+            Client.App.CommModeChanged += App_CommModeChanged;
         }
 
         private void App_AlertServiceStatusChanged(object sender, EventArgs e)

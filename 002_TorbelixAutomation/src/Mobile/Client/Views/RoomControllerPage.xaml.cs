@@ -108,9 +108,10 @@ namespace Torbelix.Automation.Mobile.Client.Views
         {
             // Because this is async void, the constructor returns before the service is assigned.
             // OnAppearing and OnRefresh check for null and send no request until the service has
-            // arrived.
+            // arrived, so the request the page missed is sent once the service is here.
             _mqttService = await CommFactory.GetMqttService(false);
             _mqttService.MessageRecieved += MqttService_MessageRecieved;
+            OnRefresh();
         }
 
         /// <summary>
@@ -389,9 +390,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
 
             await Task.Run(() =>
             {
-                if (_mqttService != null)
+                if (_mqttService != null && _mqttService.IsConnected)
                 {
-                    var isConnected = _mqttService.IsConnected;
+                    _mqttService.SetOnOffCommand(model);
                 }
             });
         }
