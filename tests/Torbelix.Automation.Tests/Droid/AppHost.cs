@@ -1,6 +1,7 @@
 using System;
 using System.Buffers;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -131,6 +132,10 @@ namespace Torbelix.Automation.Tests.Droid
             }
             return null;
         }
+
+        /// <summary>The element and everything below it, as the page holds them.</summary>
+        public static IEnumerable<Element> All(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
 
         /// <summary>Finds a named element of the page, as its XAML declares it.</summary>
         public static T Find<T>(Element page, string name) where T : Element => page.FindByName<T>(name);

@@ -28,10 +28,7 @@ namespace Torbelix.Automation.Tests.Droid
         static readonly string Command = MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, Hub);
         static readonly string Feedback = MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceInfoFeedback, Hub);
 
-        static IEnumerable<Element> All(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
-
-        static T ByText<T>(Element root, string text) where T : Button => All(root).OfType<T>().First(b => b.Text == text);
+        static T ByText<T>(Element root, string text) where T : Button => AppHost.All(root).OfType<T>().First(b => b.Text == text);
 
         static Task Tap(Button button) => AppHost.OnMain(() => ((IButtonController)button).SendClicked());
 
@@ -119,7 +116,7 @@ namespace Torbelix.Automation.Tests.Droid
         /// <summary>The minus and plus buttons of a dimmer control (columns 0 and 2).</summary>
         static (Button Minus, Button Plus) Buttons(View dimmer)
         {
-            var b = All(dimmer).OfType<Button>().ToList();
+            var b = AppHost.All(dimmer).OfType<Button>().ToList();
             return (b.Single(x => Grid.GetColumn(x) == 0), b.Single(x => Grid.GetColumn(x) == 2));
         }
 
@@ -144,22 +141,22 @@ namespace Torbelix.Automation.Tests.Droid
             {
                 var page = await Open<RoomControllerPage>(room, index);
                 Request(id);
-                Assert.Contains(All(page).OfType<Label>(), l => l.Text == name);
-                Assert.Equal((switches, dimmers, wl, remotes), await AppHost.OnMain(() => (All(page).OfType<Switch>().Count(), All(page).OfType<DimmerControl>().Count(),
-                    All(page).OfType<WlDimmerControl>().Count(), All(page).OfType<Button>().Count(b => b.Text == "Remote"))));
+                Assert.Contains(AppHost.All(page).OfType<Label>(), l => l.Text == name);
+                Assert.Equal((switches, dimmers, wl, remotes), await AppHost.OnMain(() => (AppHost.All(page).OfType<Switch>().Count(), AppHost.All(page).OfType<DimmerControl>().Count(),
+                    AppHost.All(page).OfType<WlDimmerControl>().Count(), AppHost.All(page).OfType<Button>().Count(b => b.Text == "Remote"))));
                 if (index != 3)
                     await Tap(ByText<Button>(page, "Cancel"));
 
                 if (switches == 1)
                 {
-                    await AppHost.OnMain(() => All(page).OfType<Switch>().Single().IsToggled = true);
+                    await AppHost.OnMain(() => AppHost.All(page).OfType<Switch>().Single().IsToggled = true);
                     Assert.True(State(id, 1));
-                    await AppHost.OnMain(() => All(page).OfType<Switch>().Single().IsToggled = false);
+                    await AppHost.OnMain(() => AppHost.All(page).OfType<Switch>().Single().IsToggled = false);
                     Assert.False(State(id, 1));
                 }
                 if (dimmers == 1 && index == 0)
                 {
-                    var (minus, plus) = Buttons(All(page).OfType<DimmerControl>().Single());
+                    var (minus, plus) = Buttons(AppHost.All(page).OfType<DimmerControl>().Single());
                     for (var steps = 20; steps <= 100; steps += 20)
                     {
                         await Tap(plus);
@@ -171,7 +168,7 @@ namespace Torbelix.Automation.Tests.Droid
                 }
                 if (wl == 1)
                 {
-                    var (minus, plus) = Buttons(All(page).OfType<WlDimmerControl>().Single());
+                    var (minus, plus) = Buttons(AppHost.All(page).OfType<WlDimmerControl>().Single());
                     await Tap(plus);
                     Assert.Equal((DevicePointType.Wl_Dimmer, 25), Steps(id, 2));
                     await Tap(minus);
@@ -192,8 +189,8 @@ namespace Torbelix.Automation.Tests.Droid
             var page = await Open<RoomControllerPage>(room, 0);
             Request("board");
             await AppHost.WaitFor(() => Busy(page));
-            var toggle = All(page).OfType<Switch>().Single();
-            var dimmer = All(page).OfType<DimmerControl>().Single();
+            var toggle = AppHost.All(page).OfType<Switch>().Single();
+            var dimmer = AppHost.All(page).OfType<DimmerControl>().Single();
 
             // Another device's answer changes nothing; this device's answer sets the level and hides the overlay.
             await AppHost.Publish(Feedback, Reply(DeviceMessageType.DeviceInfoReplied, "other", (1, DevicePointType.On_Off, true, 0), (2, DevicePointType.Dimmer, false, 60)));
@@ -236,11 +233,11 @@ namespace Torbelix.Automation.Tests.Droid
                     Assert.Equal(table.Code(key), m.Code);
                     Assert.Equal(m.Code.Length, m.CodeLength);
                 }
-                await AppHost.WaitFor(() => All(page).OfType<Button>().Count(b => b.Text == "Remote") == 3);
-                await Tap(All(page).OfType<Button>().Where(b => b.Text == "Remote").ElementAt(i));
+                await AppHost.WaitFor(() => AppHost.All(page).OfType<Button>().Count(b => b.Text == "Remote") == 3);
+                await Tap(AppHost.All(page).OfType<Button>().Where(b => b.Text == "Remote").ElementAt(i));
                 var remote = await AppHost.WaitForPage<SetTopBoxController>();
                 Assert.Equal(table.Title, remote.Title);
-                STbIrButton Key(Element root, STbIrButtonType type) => All(root).OfType<STbIrButton>().Single(b => b.ButtonType == type);
+                STbIrButton Key(Element root, STbIrButtonType type) => AppHost.All(root).OfType<STbIrButton>().Single(b => b.ButtonType == type);
 
                 await Tap(Key(remote, STbIrButtonType.Volume_Up));
                 Sent(STbIrButtonType.Volume_Up);

@@ -19,11 +19,8 @@ namespace Torbelix.Automation.Tests.Droid
         const string Loopback = "127.0.0.1";      // the test broker listens here on 1883
         const string NoBroker = "127.0.0.2";      // this machine too, but nothing listens: connect is refused
 
-        static IEnumerable<Element> All(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
-
         static T ByText<T>(Element root, string text) where T : Element =>
-            All(root).OfType<T>().Single(e => (e as Button)?.Text == text || (e as MenuItem)?.Text == text);
+            AppHost.All(root).OfType<T>().Single(e => (e as Button)?.Text == text || (e as MenuItem)?.Text == text);
 
         static string[] Toasts() { lock (Android.Widget.Toast.Shown) return Android.Widget.Toast.Shown.ToArray(); }
 

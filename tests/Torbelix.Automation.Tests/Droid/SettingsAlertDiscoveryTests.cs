@@ -48,7 +48,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.WaitFor(() => AppHost.Current is HubListPage p && AppHost.Find<ListView>(p, "lvHubs").ItemsSource.Cast<object>().Any());
             await AppHost.OnMain(() => AppHost.Find<ListView>(AppHost.Current, "lvHubs").NotifyRowTapped(0, null));
             var welcome = await AppHost.WaitForPage<WelcomePage>();
-            await AppHost.OnMain(() => ((IButtonController)All(welcome).OfType<Button>().First(b => b.Text == "Connect over WiFi")).SendClicked());
+            await AppHost.OnMain(() => ((IButtonController)AppHost.All(welcome).OfType<Button>().First(b => b.Text == "Connect over WiFi")).SendClicked());
             await AppHost.WaitForPage<Dashboard>();
             await AppHost.OnMain(() =>
             {
@@ -57,8 +57,6 @@ namespace Torbelix.Automation.Tests.Droid
             });
             return await AppHost.WaitForPage<CommunicationModeSettingsPage>();
         }
-
-        static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
 
         /// <summary>Publishes raw bytes as a device on the hub's broker.</summary>
         static Task PublishAsDevice(string topic, object message) =>
