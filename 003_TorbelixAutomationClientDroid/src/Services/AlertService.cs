@@ -309,7 +309,7 @@ namespace Torbelix.Automation.Client.Droid.Services
                 return;
 
 
-            // Only Event messages that are EspDeviceAlertMessage instances are forwarded;
+            // Only DeviceAlert messages that are EspDeviceAlertMessage instances are forwarded;
             // everything else is dropped.
             if (e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.DeviceAlert)
             {
