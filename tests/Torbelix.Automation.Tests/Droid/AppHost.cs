@@ -137,6 +137,25 @@ namespace Torbelix.Automation.Tests.Droid
         public static IEnumerable<Element> All(Element root) =>
             new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
 
+        /// <summary>
+        /// Saves a hub at 127.0.0.1, selects it for local use as WelcomePage does, lets setup fill
+        /// the database, then shows MainPage and waits for its Dashboard.
+        /// </summary>
+        public static async Task<HubModel> ConnectLocallyAsync(string hubKey, Action<HubModel> setup = null)
+        {
+            var hub = new HubModel { HubName = "Home", HubIpAddress = "127.0.0.1", HubKey = hubKey };
+            await OnMain(() =>
+            {
+                App.Database.InsertRecord(hub);
+                App.SelecedHub = hub;
+                App.UseCloudComm = false;
+                setup?.Invoke(hub);
+                Xamarin.Forms.Application.Current.MainPage = new MainPage();
+            });
+            await WaitForPage<Dashboard>();
+            return hub;
+        }
+
         /// <summary>Finds a named element of the page, as its XAML declares it.</summary>
         public static T Find<T>(Element page, string name) where T : Element => page.FindByName<T>(name);
     }

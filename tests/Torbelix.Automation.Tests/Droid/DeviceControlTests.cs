@@ -45,12 +45,8 @@ namespace Torbelix.Automation.Tests.Droid
         /// <summary>Saves the hub (selected, local) and its devices in one room, then opens that room from the Dashboard.</summary>
         static async Task<RoomDevicesPage> Room(params DeviceInfo[] devices)
         {
-            await AppHost.OnMain(() =>
+            await AppHost.ConnectLocallyAsync(Hub, hub =>
             {
-                var hub = new HubModel { HubName = "Home", HubIpAddress = "127.0.0.1", HubKey = Hub };
-                App.Database.InsertRecord(hub);
-                App.SelecedHub = hub;
-                App.UseCloudComm = false;
                 foreach (var d in devices)
                     App.Database.SaveDevice(d);
                 var room = new RoomModel { Name = "Living", HubModelId = hub.Id };
@@ -60,10 +56,8 @@ namespace Torbelix.Automation.Tests.Droid
                     d.RoomId = room.Id;
                     App.Database.UpdateRecord(d);
                 }
-                Application.Current.MainPage = new MainPage();
             });
-            var dashboard = await AppHost.WaitForPage<Dashboard>();
-            await Row(dashboard, "LvRooms", 0);
+            await Row(await AppHost.WaitForPage<Dashboard>(), "LvRooms", 0);
             return await AppHost.WaitForPage<RoomDevicesPage>();
         }
 

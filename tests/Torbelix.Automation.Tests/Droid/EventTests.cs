@@ -25,18 +25,13 @@ namespace Torbelix.Automation.Tests.Droid
         static readonly string GestureInfo = MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_GestureEventInfo, HubKey);
 
         /// <summary>Connected locally to the hub at 127.0.0.1 with a relay, a dimmer, a smoke detector and a gesture sensor saved, on the main page.</summary>
-        static Task ConnectAsync() => AppHost.OnMain(() =>
+        static Task ConnectAsync() => AppHost.ConnectLocallyAsync(HubKey, hub =>
         {
-            var hub = new HubModel { HubName = "Hub", HubIpAddress = "127.0.0.1", HubKey = HubKey };
-            App.Database.InsertRecord(hub);
-            App.SelecedHub = hub;
-            App.UseCloudComm = false;
             App.ConnectionStatus = ConnectionStatus.Connected;
             Save(DeviceType.ESP_HP_OnOff, "relay", DevicePointType.On_Off, DevicePointType.On_Off);
             Save(DeviceType.Dimmer, "dimmer", DevicePointType.Dimmer);
             Save(DeviceType.ESP_SmokeDetector, "smoke", DevicePointType.Alert_On_Off);
             Save(DeviceType.GestureSensor, "gesture", DevicePointType.Gesture);
-            Application.Current.MainPage = new MainPage();
         });
 
         static void Save(DeviceType type, string host, params DevicePointType[] points) =>
@@ -46,8 +41,7 @@ namespace Torbelix.Automation.Tests.Droid
                 PointInfos = points.Select((p, i) => new DevicePointInfo { PointType = p, Pin = i + 1, IsActive = true }).ToList()
             });
 
-        static IEnumerable<T> All<T>(Element root) =>
-            ((IElementController)root).LogicalChildren.SelectMany(c => (c is T t ? new[] { t } : new T[0]).Concat(All<T>(c)));
+        static IEnumerable<T> All<T>(Element root) => AppHost.All(root).Skip(1).OfType<T>();
 
         static Task Tap(Button button) => AppHost.OnMain(() => ((IButtonController)button).SendClicked());
 

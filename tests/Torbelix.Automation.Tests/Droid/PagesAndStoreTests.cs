@@ -235,7 +235,6 @@ namespace Torbelix.Automation.Tests.Droid
 
         static void Click(Element root, Func<Button, bool> match) => Buttons(root).First(match).SendClicked();
 
-        static IEnumerable<Button> Buttons(Element root) =>
-            (root is Button b ? new[] { b } : Enumerable.Empty<Button>()).Concat(((IElementController)root).LogicalChildren.SelectMany(Buttons));
+        static IEnumerable<Button> Buttons(Element root) => AppHost.All(root).OfType<Button>();
     }
 }

@@ -22,23 +22,7 @@ namespace Torbelix.Automation.Tests.Droid
     {
         const string HubKey = "hub1";
 
-        /// <summary>Saves a hub at 127.0.0.1, selects it locally, lets setup fill the database, then shows MainPage.</summary>
-        static async Task<HubModel> ConnectLocallyAsync(Action<HubModel> setup = null)
-        {
-            var hub = new HubModel { HubName = "Home", HubIpAddress = "127.0.0.1", HubKey = HubKey };
-            await AppHost.OnMain(() =>
-            {
-                App.Database.InsertRecord(hub);
-                App.SelecedHub = hub;
-                App.UseCloudComm = false;
-                setup?.Invoke(hub);
-            });
-            // A fresh service for this hub, as a hub change would need: the factory keeps a connected one.
-            await AppHost.OnMain(() => CommFactory.GetMqttService(true));
-            await AppHost.OnMain(() => Application.Current.MainPage = new MainPage());
-            await AppHost.WaitForPage<Dashboard>();
-            return hub;
-        }
+        static Task<HubModel> ConnectLocallyAsync(Action<HubModel> setup = null) => AppHost.ConnectLocallyAsync(HubKey, setup);
 
         /// <summary>Stores a device of the selected hub as the hub's reply would, optionally in a room.</summary>
         static DeviceModel AddDevice(string host, DeviceType type, int roomId, params DevicePointType[] points)
@@ -72,16 +56,7 @@ namespace Torbelix.Automation.Tests.Droid
             menu.SelectedItem = ((IEnumerable<TorbelixMenuItem>)menu.ItemsSource).First(m => m.Title == title);
         });
 
-        static IEnumerable<T> All<T>(Element element) where T : Element
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                if (child is T found)
-                    yield return found;
-                foreach (var inner in All<T>(child))
-                    yield return inner;
-            }
-        }
+        static IEnumerable<T> All<T>(Element element) where T : Element => AppHost.All(element).Skip(1).OfType<T>();
 
         static Task Click(Button button) => AppHost.OnMain(() => ((IButtonController)button).SendClicked());
 
