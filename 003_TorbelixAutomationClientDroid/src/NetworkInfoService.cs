@@ -62,7 +62,15 @@ namespace Torbelix.Automation.Client.Droid
         {
             try
             {
-                return false;
+                // The hub answers when a TCP connect to ip:port completes within five seconds.
+                using (var client = new System.Net.Sockets.TcpClient())
+                {
+                    var connect = client.ConnectAsync(ip, port);
+                    if (await Task.WhenAny(connect, Task.Delay(5000)) != connect)
+                        return false;
+                    await connect;
+                    return client.Connected;
+                }
             }
             catch (Exception)
             {

@@ -93,17 +93,14 @@ namespace Torbelix.Automation.Pcl.Common.Models
                 // BinaryWriter.Write throws on a null string, so a null DeviceName makes ToBytes
                 // return null.
                 writer.Write(message.DeviceName);
-                // The count is written before the states are encoded; if a state fails to encode,
-                // the stream holds fewer entries than this count and reading runs past the end.
-                writer.Write(message.States.Count());
-               foreach (var api in message.States)
+                // The states are encoded before the count is written, and a state that fails to
+                // encode is left out, so the count matches the entries in the stream.
+                var encodedStates = message.States.Select(ControlState.ToBytes).Where(b => b != null).ToList();
+                writer.Write(encodedStates.Count);
+               foreach (var apiBytes in encodedStates)
                 {
-                    byte[] apiBytes = ControlState.ToBytes(api);
-                    if (apiBytes != null)
-                    {
-                        writer.Write(apiBytes.Length);
-                        writer.Write(apiBytes);
-                    }
+                    writer.Write(apiBytes.Length);
+                    writer.Write(apiBytes);
                 }
                 writer.Flush();
             }

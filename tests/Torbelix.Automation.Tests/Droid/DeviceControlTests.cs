@@ -270,6 +270,9 @@ namespace Torbelix.Automation.Tests.Droid
             var setText = AppHost.Find<Label>(page, "Thermostat_SetTempText");
             await AppHost.WaitFor(() => !Busy(page) && power.State);
             Assert.Equal(("27", "24", "ON"), await AppHost.OnMain(() => (AppHost.Find<Label>(page, "Thermostat_RoomTempText").Text, setText.Text, power.Text)));
+            // A reply after one that changed the power is shown too.
+            await AppHost.Publish(Feedback, new EspThermostatMessage { MessageType = DeviceMessageType.DeviceStateInfo, ClientId = "ac", DeviceType = DeviceType.ESP_AC_Thermostat, State = false, Temperature = 25, RoomTemperature = 27 });
+            await AppHost.WaitFor(() => !power.State && setText.Text == "25");
 
             void Sent(bool state, int temperature)
             {
@@ -277,9 +280,11 @@ namespace Torbelix.Automation.Tests.Droid
                 Assert.Equal(("ac", state, (double)temperature), (m.DestinationId, m.State, m.Temperature));
             }
             await Tap(power);
-            Sent(false, 24);
+            Sent(true, 25);
             await Tap(power);
-            Sent(true, 24);
+            Sent(false, 25);
+            await Tap(power);
+            Sent(true, 25);
             await AppHost.WaitFor(() => set.IsEnabled);
 
             var plus = AppHost.Find<FaButton>(page, "BtnIncreseTemp");
@@ -320,10 +325,19 @@ namespace Torbelix.Automation.Tests.Droid
                 Assert.False(alerts.State);
                 await AppHost.Publish(Feedback, From(id, DeviceMessageType.DeviceAlert, true));
                 await AppHost.WaitFor(() => alerts.State);
+                await AppHost.Publish(Feedback, From(id, DeviceMessageType.DeviceAlert, false));
+                await AppHost.WaitFor(() => !alerts.State);
 
-                await Tap(alerts);
-                var m = Next<EspDeviceAlertMessage>();
-                Assert.Equal((id, false, false), (m.DestinationId, m.EnableAlerts, m.AlertState));
+                foreach (var on in new[] { true, false })
+                {
+                    await Tap(alerts);
+                    var m = Next<EspDeviceAlertMessage>();
+                    Assert.Equal((id, on, on), (m.DestinationId, m.EnableAlerts, m.AlertState));
+                }
+                // After the user's change one reply is skipped; the switch still follows the next.
+                await AppHost.Publish(Feedback, From(id, DeviceMessageType.DeviceAlert, true));
+                await AppHost.Publish(Feedback, From(id, DeviceMessageType.DeviceAlert, true));
+                await AppHost.WaitFor(() => alerts.State);
                 await Back(page);
             }
         }

@@ -24,12 +24,15 @@ namespace Torbelix.Automation.Tests.Droid
         static readonly string GestureRequest = MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_GestureEventRequest, HubKey);
         static readonly string GestureInfo = MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_GestureEventInfo, HubKey);
 
-        /// <summary>Connected locally to the hub at 127.0.0.1 with a relay, a dimmer, a smoke detector and a gesture sensor saved, on the main page.</summary>
+        /// <summary>Connected locally to the hub at 127.0.0.1 with a relay, a dimmer (in a room), a smoke detector and a gesture sensor saved, on the main page.</summary>
         static Task ConnectAsync() => AppHost.ConnectLocallyAsync(HubKey, hub =>
         {
             App.ConnectionStatus = ConnectionStatus.Connected;
             Save(DeviceType.ESP_HP_OnOff, "relay", DevicePointType.On_Off, DevicePointType.On_Off);
             Save(DeviceType.Dimmer, "dimmer", DevicePointType.Dimmer);
+            var dimmer = App.Database.GetRecord<DeviceModel>(d => d.HostName == "dimmer");
+            dimmer.RoomId = 5;
+            App.Database.UpdateRecord(dimmer);
             Save(DeviceType.ESP_SmokeDetector, "smoke", DevicePointType.Alert_On_Off);
             Save(DeviceType.GestureSensor, "gesture", DevicePointType.Gesture);
         });
@@ -102,6 +105,8 @@ namespace Torbelix.Automation.Tests.Droid
             Assert.Equal(DeviceMessageType.Event_Delete, delete.MessageType);
             Assert.Equal(new[] { "e1" }, delete.Events.Select(e => e.UniqueId));
             Assert.Equal("Wake up", delete.Events.Single().Name);
+            // The list is asked for again, so the deleted event leaves the screen.
+            Assert.Equal(DeviceMessageType.Events_Get, AppHost.NextOn(EventRequest)?.MessageType);
         }
             [Fact]
         public async Task CreateEvent_WithRecurringDaysAndDeviceActions_PublishesEventNew()
@@ -114,14 +119,39 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.Publish(EventInfo, new EventMessage { MessageType = DeviceMessageType.Events_Get, Events = new List<EventModelInfo>() });
             await AppHost.WaitFor(() => !AppHost.Find<Grid>(list, "busyContainer").IsVisible);
 
+            // Made at 23:57 (this machine's zone moved there), the event is due five minutes later: tomorrow.
+            var utc = DateTime.UtcNow.TimeOfDay;
+            var offset = TimeSpan.FromMinutes(((23 * 60 + 57 - (int)utc.TotalMinutes) % 1440 + 1440 + 720) % 1440 - 720);
+            var zone = System.IO.Path.GetTempFileName();
+            byte[] BigEndian(int v) => BitConverter.GetBytes(v).Reverse().ToArray();
+            System.IO.File.WriteAllBytes(zone, "TZif"u8.ToArray().Concat(new byte[16]).Concat(new[] { 0, 0, 0, 0, 1, 4 }.SelectMany(BigEndian))
+                .Concat(BigEndian((int)offset.TotalSeconds)).Concat(new byte[2]).Concat("TST\0"u8.ToArray()).ToArray());
+            var machineZone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
             await Tap(AppHost.Find<Button>(list, "btnCreateNewEvent"));
             var page = await AppHost.WaitForPage<AddEditEventPage>();
+            var (date, time, tomorrow) = (page.Model.Date, page.Model.Time, DateTime.Today.AddDays(1));
+            Environment.SetEnvironmentVariable("TZ", machineZone);
+            TimeZoneInfo.ClearCachedData();
+            Assert.Equal(tomorrow, date);
+            Assert.InRange(time, TimeSpan.Zero, TimeSpan.FromMinutes(5));
             var save = page.ToolbarItems.Single(t => t.Text == "save");
             var entries = All<Entry>(page).ToList();
 
             await Activate(save);
             await AppHost.WaitForToast("Invalid Event name!");
             await AppHost.OnMain(() => { entries[0].Text = "Morning"; entries[1].Text = "Lights on"; });
+            await Activate(save);
+            await AppHost.WaitForToast("No action added for the event!");
+
+            // A device picked with nothing ticked adds no action.
+            var addActions = All<Button>(page).Single(b => b.Text == "Add device actions");
+            await Tap(addActions);
+            await PickDevice("High Power Switch");
+            await PickerOk();
+            await AppHost.WaitForPage<AddEditEventPage>();
+            lock (Android.Widget.Toast.Shown) Android.Widget.Toast.Shown.Clear();
             await Activate(save);
             await AppHost.WaitForToast("No action added for the event!");
             Assert.Null(AppHost.NextOn(EventRequest, 500));
@@ -140,7 +170,6 @@ namespace Torbelix.Automation.Tests.Droid
             foreach (var day in new[] { DaySelection.Monday, DaySelection.Friday, DaySelection.Sunday, DaySelection.Sunday })
                 await Tap(All<TorbelixToggleButton>(page).Single(b => (DaySelection)b.CommandParameter == day));
 
-            var addActions = All<Button>(page).Single(b => b.Text == "Add device actions");
             await Tap(addActions);
             var picker = await AppHost.WaitForPage<AddEditEventDeviceActions>();
             Assert.Equal(new[] { "High Power Switch", "Smart Dimmer" }, (await AppHost.OnMain(() => AppHost.Find<Picker>(picker, "pickDevices").Items.ToList())).OrderBy(n => n));
@@ -166,6 +195,7 @@ namespace Torbelix.Automation.Tests.Droid
 
             var groups = await AppHost.OnMain(() => ((IEnumerable)AppHost.Find<ListView>(page, "lvDeviceActions").ItemsSource).Cast<DeviceActionGroup>().ToList());
             Assert.Equal(new[] { "High Power Switch", "Smart Dimmer" }, groups.Select(g => g.Heading));
+            Assert.Equal(new[] { "On/Off High Powered Switch", "Dimmer/Fan Control" }, groups.Select(g => g.SubHeading));
             Assert.Equal(new[] { "ON" }, groups[0].Select(a => a.DisplayActionData));
             Assert.Equal(new[] { "60%" }, groups[1].Select(a => a.DisplayActionData));
 
@@ -175,8 +205,9 @@ namespace Torbelix.Automation.Tests.Droid
             var ev = sent.Events.Single();
             Assert.Equal(("Morning", "Lights on", true, DaySelection.Monday | DaySelection.Friday, new TimeSpan(6, 30, 0)), (ev.Name, ev.Description, ev.IsRecurring, ev.DaySelection, ev.Time));
             Assert.Equal(DateTime.Today.AddDays(1), ev.Date);
-            Assert.Contains(ev.DeviceActions, a => a.DeviceUniqueId == "relay-id" && a.DevicePointUniquePin == 2 && a.OnOffState);
-            Assert.Contains(ev.DeviceActions, a => a.DeviceUniqueId == "dimmer-id" && a.DevicePointUniquePin == 1 && a.DimmLevel == 60);
+            // Only the ticked points, each with its type.
+            Assert.Equal(new[] { ("dimmer-id", 1, DevicePointType.Dimmer, false, 60), ("relay-id", 2, DevicePointType.On_Off, true, 0) },
+                ev.DeviceActions.Select(a => (a.DeviceUniqueId, a.DevicePointUniquePin, a.DevicePointType, a.OnOffState, a.DimmLevel)).OrderBy(a => a.DeviceUniqueId));
             await AppHost.WaitForPage<EventListPage>();
         }
 
@@ -237,6 +268,16 @@ namespace Torbelix.Automation.Tests.Droid
             Assert.Equal(new[] { (GestureType.Down, "relay-id", 2, false, 0), (GestureType.Left, "dimmer-id", 1, false, 40) },
                 ev.GestureActions.Select(a => (a.GestureType, a.DeviceUniqueId, a.DevicePointUniquePin, a.OnOffState, a.DimmLevel)));
             await AppHost.WaitForPage<GestureDeviceControl>();
+
+            // Back on the page the hub's list is asked for again: UP, which it no longer holds, stays empty.
+            Assert.Equal(DeviceMessageType.GestureEvents_Get, AppHost.NextOn(GestureRequest)?.MessageType);
+            await AppHost.WaitFor(() => AppHost.Find<Grid>(control, "busyContainer").IsVisible);
+            await AppHost.Publish(GestureInfo, new GestureEventMessage { MessageType = DeviceMessageType.GestureEvents_Get, DeviceUniueId = "gesture-id", GestureEvents = new List<GestureEventInfo> { ev } });
+            await AppHost.WaitFor(() => !AppHost.Find<Grid>(control, "busyContainer").IsVisible);
+            await Tap(AppHost.Find<Button>(control, "btnSaveHubInfo"));
+            setup = await AppHost.WaitForPage<GestureSetupChildPage>();
+            tabs = ((GestureDeviceSetup)setup.Parent).Children.Cast<GestureSetupChildPage>().ToList();
+            Assert.Equal(new[] { "", "High Power Switch|On Off Switch     OFF" }, await AppHost.OnMain(() => tabs.Take(2).Select(Shown).ToArray()));
         }
     }
 }

@@ -179,13 +179,21 @@ namespace Torbelix.Automation.Tests.Droid
 
             await AppHost.OnMain(() => welcome.Navigation.PopAsync());
             await AppHost.WaitFor(() => AppHost.Current == list);
-            await Connect(list, "Home", "Connect over Cloud");
+            welcome = await Connect(list, "Home", "Connect over Cloud");
             var request = AppHost.NextOn(MqttTopicType.ClientToHub_HubInfoRequest.ToMqttTopic("K1"));
             Assert.Equal(DeviceMessageType.HubInfoRequest, request?.MessageType);
             Assert.True(App.UseCloudComm);
-            await AppHost.Publish(MqttTopicType.HubToClient_HubInfoReply.ToMqttTopic("K1"), new EspDeviceMessage { MessageType = DeviceMessageType.HubInfoReply });
+            // No answer yet: the overlay goes after its wait, and a late reply still opens the main page.
+            await AppHost.WaitFor(() => !AppHost.Find<Grid>(welcome, "busyContainer").IsVisible);
+            var reply = new EspDeviceMessage { MessageType = DeviceMessageType.HubInfoReply };
+            await AppHost.Publish(MqttTopicType.HubToClient_HubInfoReply.ToMqttTopic("K1"), reply);
             await AppHost.WaitFor(() => Application.Current.MainPage is MainPage);
             Assert.Equal(ConnectionStatus.Connected, App.ConnectionStatus);
+            // A later reply (another phone connecting) leaves the user where they are.
+            var main = Application.Current.MainPage;
+            await AppHost.Publish(MqttTopicType.HubToClient_HubInfoReply.ToMqttTopic("K1"), reply);
+            await Task.Delay(1000);
+            Assert.Same(main, Application.Current.MainPage);
             // The menu's panel says cloud and hides the hub expander.
             var master = (MasterPage)((MainPage)Application.Current.MainPage).Master;
             Assert.Equal("Connected over Cloud", AppHost.Find<Label>(master, "lblConnectionStatus").Text);

@@ -173,16 +173,19 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.WaitForPage<RoomEditorPage>();
             await AppHost.WaitFor(() => room.RoomImage == "kitchen_100.png");
 
-            // Devices not yet in a room; lamp is ticked.
-            await Click(editor, "Add devices");
-            var picker = await AppHost.WaitForPage<DeviceList>();
-            var available = AppHost.Find<ListView>(picker, "LvDevices");
-            var offered = await Items<DeviceModel>(available);
-            Assert.Equal(new[] { "fan", "lamp" }, offered.Select(d => d.HostName).OrderBy(h => h));
-            await AppHost.OnMain(() => All<CheckBox>(((ViewCell)CellAt(available, offered.FindIndex(d => d.HostName == "lamp"))).View).Single().IsChecked = true);
-            await Click(picker, "Ok");
-            await AppHost.WaitForPage<RoomEditorPage>();
-            Assert.Equal(new[] { "lamp" }, room.Devices.Select(d => d.HostName));
+            // Devices not yet in a room; lamp is ticked, and ticked again before the room is saved.
+            for (var pick = 0; pick < 2; pick++)
+            {
+                await Click(editor, "Add devices");
+                var picker = await AppHost.WaitForPage<DeviceList>();
+                var available = AppHost.Find<ListView>(picker, "LvDevices");
+                var offered = await Items<DeviceModel>(available);
+                Assert.Equal(new[] { "fan", "lamp" }, offered.Select(d => d.HostName).OrderBy(h => h));
+                await AppHost.OnMain(() => All<CheckBox>(((ViewCell)CellAt(available, offered.FindIndex(d => d.HostName == "lamp"))).View).Single().IsChecked = true);
+                await Click(picker, "Ok");
+                await AppHost.WaitForPage<RoomEditorPage>();
+                Assert.Equal(new[] { "lamp" }, room.Devices.Select(d => d.HostName));
+            }
 
             await AppHost.OnMain(() => name.Text = "Kitchen");
             await Activate(save);
@@ -247,6 +250,8 @@ namespace Torbelix.Automation.Tests.Droid
             await Activate(await ContextAction(rooms, 0, "Delete"));
             Assert.Empty(await Items<RoomModel>(rooms));
             Assert.Empty(await AppHost.OnMain(() => App.Database.GetAllRecords<RoomModel>()));
+            // Its devices are in no room again.
+            Assert.Equal(0, (await AppHost.OnMain(() => Stored("lamp"))).RoomId);
         }
 
         [Fact]

@@ -50,13 +50,15 @@ namespace Torbelix.Automation.Tests.Droid
             var welcome = await AppHost.WaitForPage<WelcomePage>();
             await AppHost.OnMain(() => ((IButtonController)AppHost.All(welcome).OfType<Button>().First(b => b.Text == "Connect over WiFi")).SendClicked());
             await AppHost.WaitForPage<Dashboard>();
-            await AppHost.OnMain(() =>
-            {
-                var menu = ((MasterPage)((FlyoutPage)Application.Current.MainPage).Flyout).MenuListView;
-                menu.SelectedItem = menu.ItemsSource.Cast<TorbelixMenuItem>().First(i => i.Title == "Settings");
-            });
+            await MenuSettings();
             return await AppHost.WaitForPage<CommunicationModeSettingsPage>();
         }
+
+        static Task MenuSettings() => AppHost.OnMain(() =>
+        {
+            var menu = ((MasterPage)((FlyoutPage)Application.Current.MainPage).Flyout).MenuListView;
+            menu.SelectedItem = menu.ItemsSource.Cast<TorbelixMenuItem>().First(i => i.Title == "Settings");
+        });
 
         /// <summary>Publishes raw bytes as a device on the hub's broker.</summary>
         static Task PublishAsDevice(string topic, object message) =>
@@ -110,6 +112,13 @@ namespace Torbelix.Automation.Tests.Droid
             // A mode set elsewhere (WelcomePage's cloud route sets it) moves the switch and the label.
             await AppHost.OnMain(() => App.UseCloudComm = true);
             await AppHost.WaitFor(() => commSwitch.IsToggled && label.Text == "Cloud" && !dbPage.IsEnabled);
+
+            // Opened again in cloud mode, the page shows that mode.
+            await MenuSettings();
+            await AppHost.WaitFor(() => AppHost.Current is CommunicationModeSettingsPage again && again != page);
+            var shown = await AppHost.OnMain(() => (AppHost.Find<Switch>(AppHost.Current, "switchCommType").IsToggled, AppHost.Find<Label>(AppHost.Current, "lblCommType").Text));
+            Assert.Equal((true, "Cloud"), shown);
+            Assert.True(App.UseCloudComm);
         }
 
         static EspDeviceAlertMessage Alert(DeviceType type, int id, bool enabled) => new EspDeviceAlertMessage
@@ -287,13 +296,20 @@ namespace Torbelix.Automation.Tests.Droid
         }
 
         [Fact]
-        public async Task NetworkInfo_ReportsWifiEnabledAndConnected()
+        public async Task NetworkInfo_ReportsWifiEnabledAndConnected_AndWhetherAHubAnswers()
         {
             await AppHost.ResetAsync();
             var info = NetworkService.Instance.NativeNetworkInfoService;
             Assert.IsType<NetworkInfoService>(info);
             Assert.True(info.IsWifiEnabled);
             Assert.True(info.IsWifiConnected);
+
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var closedPort = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Assert.True(await info.IsHubReachable(HubIp, 1883));
+            Assert.False(await info.IsHubReachable(HubIp, closedPort));
         }
     }
 }

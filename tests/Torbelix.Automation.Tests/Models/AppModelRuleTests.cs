@@ -44,7 +44,8 @@ namespace Torbelix.Automation.Tests.Models
         {
             Assert.Equal("ON", new EventAction { DevicePointType = DevicePointType.On_Off, OnOffState = true }.DisplayActionData);
             Assert.Equal("30%", new EventAction { DevicePointType = DevicePointType.Thermostat, DimmLevel = 30, TemparatureLevel = 24 }.DisplayActionData);
-            Assert.Equal(string.Empty, new EventAction { DevicePointType = DevicePointType.Wl_Dimmer, DimmLevel = 30 }.DisplayActionData);
+            Assert.Equal("30%", new EventAction { DevicePointType = DevicePointType.Wl_Dimmer, DimmLevel = 30 }.DisplayActionData);
+            Assert.Equal(string.Empty, new EventAction { DevicePointType = DevicePointType.Alert_On_Off, DimmLevel = 30 }.DisplayActionData);
         }
 
         [Fact]

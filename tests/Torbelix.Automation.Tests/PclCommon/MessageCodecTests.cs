@@ -35,6 +35,7 @@ namespace Torbelix.Automation.Tests.PclCommon
                 States = new[]
                 {
                     new ControlState { Pin = 1, IsHigh = true, ControlType = DevicePointType.On_Off },
+                    null,   // fails to encode: left out, and the count says two
                     new ControlState { Pin = 2, ControlType = DevicePointType.Dimmer, RegulatorValue = 40.5 }
                 }
             };

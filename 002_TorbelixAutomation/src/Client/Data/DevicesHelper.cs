@@ -15,7 +15,7 @@ namespace Torbelix.Automation.Client.Data
             var hub = App.SelecedHub;
             if (hub == null)
                 return null;
-            return App.Database.GetAllDevices(hub);
+            return App.Database.GetAllDevices(hub, false);
         }
         public static IDictionary<int, DeviceModel> GetDevicesDictionary()
         {

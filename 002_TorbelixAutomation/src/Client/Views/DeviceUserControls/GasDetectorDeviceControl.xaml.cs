@@ -197,12 +197,12 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private void OnMasterSwitchStateChanged(object sender, bool state)
         {
-            // This is set before the feedback check, so after any switch change the next matching
-            // alert from the device is skipped instead of overwriting the switch.
-            _updateDelayRequired = true;
-
             if (_feedbackStates)
                 return;
+
+            // Set after the feedback check, so after the user's change the next matching alert
+            // from the device is skipped instead of overwriting the switch.
+            _updateDelayRequired = true;
 
             if (_mqttService == null)
                 return;

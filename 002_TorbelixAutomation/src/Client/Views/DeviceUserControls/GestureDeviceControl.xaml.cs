@@ -4,6 +4,7 @@ using Torbelix.Automation.Mobile.Client.Models;
 using Torbelix.Automation.Pcl.Common.Communication.Messages;
 using Torbelix.Automation.Pcl.Common.Models;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -113,6 +114,14 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
             if (gestureEvents != null)
             {
+                // The hub's reply replaces every gesture's list; a gesture it doesn't name is left
+                // empty.
+                gestureEventModel.UpGestureActions = new List<GestureActionInfo>();
+                gestureEventModel.DownGestureActions = new List<GestureActionInfo>();
+                gestureEventModel.LeftGestureActions = new List<GestureActionInfo>();
+                gestureEventModel.RightGestureActions = new List<GestureActionInfo>();
+                gestureEventModel.HoldGestureActions = new List<GestureActionInfo>();
+
                 // Only the first gesture event in the message is used; any further events are
                 // ignored.
                 var gestureEvent = gestureEvents.FirstOrDefault();
@@ -143,8 +152,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                         }
                     }
 
-                    // Groups by gesture so each direction's list is replaced as a whole; a gesture
-                    // with no actions in this message keeps its previous list in the model.
+                    // Groups by gesture so each direction's list is replaced as a whole.
                     var actionsGroup = from ga in gestureEvent.GestureActions
                                        group ga by ga.GestureType into g
                                        select g;

@@ -69,7 +69,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
             
             // Assign here because binding through AXML + Designer is 
             // picky.   Changes to the Designer cause the App to crash.
-            Laser_AlertSwitch.SetBinding(TorbelixToggleButton.StateProperty, new Binding("State", BindingMode.OneWay, null, null, null, this));
+            Laser_AlertSwitch.SetBinding(TorbelixToggleButton.StateProperty, new Binding("State", BindingMode.TwoWay, null, null, null, this));
         }
 
         protected override async void OnAppearing()
@@ -206,13 +206,13 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private void OnMasterSwitchStateChanged(object sender, Boolean state)
         {
-            // Set before the feedback check, so the next matching device reply is consumed without
-            // touching the switch (see the check in the message handler).
-            _updateDelayRequired = true;
-
             //State change due to device notification
             if (_feedbackStates)
                 return;
+
+            // Set for the user's change only, so the next matching device reply is consumed without
+            // touching the switch (see the check in the message handler).
+            _updateDelayRequired = true;
 
             //state change due to people interacting with controllsa
             if (_mqttService == null)

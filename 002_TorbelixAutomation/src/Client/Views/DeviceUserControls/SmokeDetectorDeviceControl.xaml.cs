@@ -202,13 +202,13 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private void OnMasterSwitchStateChanged(object sender, bool state)
         {
-            // Set before the feedback check, so the next matching reply is skipped.
-            _updateDelayRequired = true;
-
             if (_feedbackStates)
             {
                 return;
             }
+
+            // Set after the feedback check, so the next matching reply is skipped.
+            _updateDelayRequired = true;
 
             if (_mqttService == null)
             {

@@ -263,12 +263,12 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private void OnMasterSwitchStateChanged(object sender, bool state)
         {
-            // Set flag to control boolean value of "State" property
-            _updateDelayRequired = true;
-
             // While device feedback is applied, the change came from the device, so no command is
             // sent.
             if (_feedbackStates) return;
+
+            // Set flag to control boolean value of "State" property
+            _updateDelayRequired = true;
             if (_mqttService == null) return;
 
             // Send feedback

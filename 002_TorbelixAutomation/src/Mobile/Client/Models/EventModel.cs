@@ -82,7 +82,7 @@ namespace Torbelix.Automation.Mobile.Client.Models
 		public bool IsSelected { get; set; }
 
         /// <summary>
-        /// Dimmers and temperature points both show DimmLevel, for example 40 as "40%";
+        /// Dimmers (wired or wireless) and temperature points all show DimmLevel, for example 40 as "40%";
         /// TemparatureLevel is never shown here, and other types show an empty string.
         /// </summary>
         public string DisplayActionData
@@ -91,7 +91,7 @@ namespace Torbelix.Automation.Mobile.Client.Models
             {
                 if (DevicePointType == DevicePointType.On_Off)
                     return OnOffState ? "ON" : "OFF";
-                if (DevicePointType == DevicePointType.Dimmer || DevicePointType == DevicePointType.Thermostat)
+                if (DevicePointType == DevicePointType.Dimmer || DevicePointType == DevicePointType.Wl_Dimmer || DevicePointType == DevicePointType.Thermostat)
                     return DimmLevel.ToString() + "%";
                 return string.Empty;
 

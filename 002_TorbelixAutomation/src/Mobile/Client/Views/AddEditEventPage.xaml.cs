@@ -29,15 +29,16 @@ namespace Torbelix.Automation.Mobile.Client.Views
             if (btnOk != null)
                 ToolbarItems.Add(btnOk);
 
-            // A new event defaults to today, five minutes from now; near midnight Time can pass 24
-            // hours while Date stays today.
+            // A new event defaults to five minutes from now; Date and Time come from that one
+            // moment, so near midnight both move to the next day.
+            var start = DateTime.Now.AddMinutes(5);
             if (model == null)
                 model = new EventModel()
                 {
                     UniqueId = Guid.NewGuid().ToString(),
                     DeviceActions = new List<EventAction>(),
-                    Date = DateTime.Now.Date,
-                    Time = DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(5)),
+                    Date = start.Date,
+                    Time = start.TimeOfDay,
 
                 };
 
@@ -66,12 +67,12 @@ namespace Torbelix.Automation.Mobile.Client.Views
         {
             if (Model != null)
             {
-                // Name and at least one action are required before anything is sent.
+                // Name and at least one ticked action are required before anything is sent.
                 if (string.IsNullOrWhiteSpace(Model.Name))
                 {
                     UserMessageHelper.ShowToast("Invalid Event name!");
                 }
-                else if (Model.DeviceActions == null || !Model.DeviceActions.Any())
+                else if (Model.DeviceActions == null || !Model.DeviceActions.Any(d => d.IsSelected))
                 {
                     UserMessageHelper.ShowToast("No action added for the event!");
                 }
@@ -189,9 +190,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
                 {
                     var aGroup = new DeviceActionGroup();
                     aGroup.Heading = grp.Key;
-                    // Every group gets the description of the device just picked, not of its own
-                    // device.
-                    aGroup.SubHeading = deviceModel.DeviceDescription;
+                    aGroup.SubHeading = App.Database.GetRecord<DeviceModel>(grp.First().DeviceId)?.DeviceDescription;
                     // Only selected actions are listed, though unselected ones stay in the model.
                     aGroup.AddRange(grp.Where(d => d.IsSelected).ToList());
                     groupOfColorItems.Add(aGroup);

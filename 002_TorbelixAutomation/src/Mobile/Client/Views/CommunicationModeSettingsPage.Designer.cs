@@ -47,6 +47,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
         {
             base.OnAppearing();
             this.BtnToggleAlertService.State = Client.App.IsAlertServiceRunning;
+            this.switchCommType.IsToggled = Client.App.UseCloudComm;
         }
 
         private void OnCommTypeSwitchToggled(object sender, ToggledEventArgs e)

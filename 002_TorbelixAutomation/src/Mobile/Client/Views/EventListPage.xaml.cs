@@ -129,9 +129,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
 
 			if (mqttService != null)
 			{
-				// No reply or list refresh is triggered here; the list updates only on a later
-				// event message.
 				mqttService.SendDeleteEvent(id);
+				// The list is asked for again, so the deleted event leaves the screen.
+				OnRefresh();
 			}
 		}
 

@@ -121,9 +121,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
             if( result)
             {
                 // Works on a copy so the new list can be assigned back to Devices; selected
-                // devices already in the room are appended again.
+                // devices already in the room are not appended again.
                 var rooomDevices = roomModel.Devices != null? roomModel.Devices.ToList() : new List<DeviceModel>();
-                var selectedDevices = deviceList.Where(d => d.IsSelected);
+                var selectedDevices = deviceList.Where(d => d.IsSelected && !rooomDevices.Any(r => r.Id == d.Id)).ToList();
                 rooomDevices.AddRange(selectedDevices);
                 LvRoomDevices.ItemsSource = rooomDevices;
                 roomModel.Devices = rooomDevices;

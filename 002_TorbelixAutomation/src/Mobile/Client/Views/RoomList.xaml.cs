@@ -83,10 +83,15 @@ namespace Torbelix.Automation.Mobile.Client.Views
                 return;
             var dataStore = App.Database;
             
-            // The list is re-queried only after a successful delete; devices still linked to the
-            // room are not touched here.
+            // The list is re-queried only after a successful delete; the room's devices are
+            // detached (RoomId 0), so they can join another room.
             if (dataStore.DeleteRecord(roomModel))
             {
+                foreach (var device in dataStore.GetRecords<DeviceModel>(d => d.RoomId == roomModel.Id))
+                {
+                    device.RoomId = 0;
+                    dataStore.UpdateRecord(device);
+                }
                 var rooms = dataStore.GetAllRooms(App.SelecedHub);
                   
                 LvRooms.ItemsSource = rooms.ToList();

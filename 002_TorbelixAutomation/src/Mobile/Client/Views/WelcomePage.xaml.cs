@@ -138,15 +138,10 @@ namespace Torbelix.Automation.Mobile.Client.Views
 				try
 				{
 					var service = await CommFactory.GetMqttService(false);
-					// This handler is never detached, so every later system message from an ESP
-					// device opens a new main screen.
-					service.MessageRecieved += (object s, DeviceMessageBase e) =>
-					{
-						if (e is EspDeviceMessage && e.MessageType == Pcl.Common.Communication.Messages.DeviceMessageType.HubInfoReply)
-						{
-							Device.BeginInvokeOnMainThread(() => { App.ConnectionStatus = ConnectionStatus.Connected; Application.Current.MainPage = new MainPage(); });
-						}
-					};
+					// The handler detaches itself once the first reply has opened the main screen;
+					// removing it first keeps one subscription when the user retries.
+					service.MessageRecieved -= OnMqttServiceMessageRecieved;
+					service.MessageRecieved += OnMqttServiceMessageRecieved;
 					// Sent only after the handler is attached, so a quick reply is not missed.
 					// Success is shown only by that reply arriving.
 					service.SendHubInfoRequest();
@@ -156,9 +151,12 @@ namespace Torbelix.Automation.Mobile.Client.Views
 					UserMessageHelper.ShowToast("Hub not found!  Please make sure your Hub is online and setup in your App.");
 				}
 
-				// The overlay stays visible after this delay and is only replaced when MainPage is
-				// set.
+				// The overlay is hidden after this delay, so the user can retry; a late reply
+				// still opens the main screen.
 				await Task.Delay(2000);
+				busyContainer.IsVisible = false;
+				busyIndicator.IsVisible = false;
+				busyIndicator.IsRunning = false;
 			}
 			catch (Exception) { }
 		}

@@ -589,8 +589,8 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
 
         /// <summary>
         /// This copies the event header. Device actions are copied only when eventOnly is false and
-        /// the list exists; otherwise DeviceActions stays unset rather than empty. Null actions are
-        /// skipped, so three actions with one null give two infos.
+        /// the list exists; otherwise DeviceActions stays unset rather than empty. Null and unticked
+        /// actions are skipped, so three actions with one null give two infos.
         /// </summary>
         private static EventModelInfo ToEventInfo(EventModel eventModel, bool eventOnly = false)
         {
@@ -609,7 +609,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 var actionInfos = new List<EventActionInfo>();
                 foreach ( var action in eventModel.DeviceActions )
                 {
-                    if ( action is null )
+                    if ( action is null || !action.IsSelected )
                     {
                         continue;
                     }
@@ -618,6 +618,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                     {
                         DeviceId = action.DeviceId,
                         DevicePointId = action.DevicePointId,
+                        DevicePointType = action.DevicePointType,
                         DevicePointUniquePin = action.DevicePointUniquePin,
                         DeviceUniqueId = action.DeviceUniqueId,
                         DimmLevel = action.DimmLevel,
@@ -661,6 +662,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                     {
                         DeviceId = action.DeviceId,
                         DevicePointId = action.DevicePointId,
+                        DevicePointType = action.DevicePointType,
                         DevicePointUniquePin = action.DevicePointUniquePin,
                         DeviceUniqueId = action.DeviceUniqueId,
                         DimmLevel = action.DimmLevel,
