@@ -156,6 +156,22 @@ namespace Torbelix.Automation.Tests.Droid
             return hub;
         }
 
+        /// <summary>Everything below the element, of the type.</summary>
+        public static IEnumerable<T> All<T>(Element root) => All(root).Skip(1).OfType<T>();
+
+        /// <summary>Taps the button on the main thread.</summary>
+        public static Task Tap(Button button) => OnMain(() => ((IButtonController)button).SendClicked());
+
+        /// <summary>Activates a toolbar or context menu item on the main thread.</summary>
+        public static Task Activate(MenuItem item) => OnMain(() => ((IMenuItemController)item).Activate());
+
+        /// <summary>Selects the main menu's item with the title, as a tap in the menu would.</summary>
+        public static Task OpenMenu(string title) => OnMain(() =>
+        {
+            var menu = ((MasterPage)((MainPage)Xamarin.Forms.Application.Current.MainPage).Master).MenuListView;
+            menu.SelectedItem = ((IEnumerable<TorbelixMenuItem>)menu.ItemsSource).Single(m => m.Title == title);
+        });
+
         /// <summary>Finds a named element of the page, as its XAML declares it.</summary>
         public static T Find<T>(Element page, string name) where T : Element => page.FindByName<T>(name);
     }

@@ -30,8 +30,6 @@ namespace Torbelix.Automation.Tests.Droid
 
         static T ByText<T>(Element root, string text) where T : Button => AppHost.All(root).OfType<T>().First(b => b.Text == text);
 
-        static Task Tap(Button button) => AppHost.OnMain(() => ((IButtonController)button).SendClicked());
-
         static Task Back(Page page) => AppHost.OnMain(() => page.Navigation.PopAsync());
 
         static bool Busy(Page page) => AppHost.Find<Grid>(page, "busyContainer").IsVisible;
@@ -139,7 +137,7 @@ namespace Torbelix.Automation.Tests.Droid
                 Assert.Equal((switches, dimmers, wl, remotes), await AppHost.OnMain(() => (AppHost.All(page).OfType<Switch>().Count(), AppHost.All(page).OfType<DimmerControl>().Count(),
                     AppHost.All(page).OfType<WlDimmerControl>().Count(), AppHost.All(page).OfType<Button>().Count(b => b.Text == "Remote"))));
                 if (index != 3)
-                    await Tap(ByText<Button>(page, "Cancel"));
+                    await AppHost.Tap(ByText<Button>(page, "Cancel"));
 
                 if (switches == 1)
                 {
@@ -153,22 +151,22 @@ namespace Torbelix.Automation.Tests.Droid
                     var (minus, plus) = Buttons(AppHost.All(page).OfType<DimmerControl>().Single());
                     for (var steps = 20; steps <= 100; steps += 20)
                     {
-                        await Tap(plus);
+                        await AppHost.Tap(plus);
                         Assert.Equal((DevicePointType.Dimmer, steps), Steps(id, 2));
                     }
-                    await Tap(plus);   // already at 100: no step, nothing sent
-                    await Tap(minus);
+                    await AppHost.Tap(plus);   // already at 100: no step, nothing sent
+                    await AppHost.Tap(minus);
                     Assert.Equal((DevicePointType.Dimmer, 80), Steps(id, 2));
                 }
                 if (wl == 1)
                 {
                     var (minus, plus) = Buttons(AppHost.All(page).OfType<WlDimmerControl>().Single());
-                    await Tap(plus);
+                    await AppHost.Tap(plus);
                     Assert.Equal((DevicePointType.Wl_Dimmer, 25), Steps(id, 2));
-                    await Tap(minus);
+                    await AppHost.Tap(minus);
                     Assert.Equal((DevicePointType.Wl_Dimmer, 0), Steps(id, 2));
-                    await Tap(minus);   // already at 0: nothing sent
-                    await Tap(plus);
+                    await AppHost.Tap(minus);   // already at 0: nothing sent
+                    await AppHost.Tap(plus);
                     Assert.Equal((DevicePointType.Wl_Dimmer, 25), Steps(id, 2));
                 }
                 await Back(page);
@@ -192,7 +190,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.WaitFor(() => !Busy(page) && dimmer.Value == 40);
             Assert.False(toggle.IsToggled);
 
-            await AppHost.OnMain(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == "refresh")).Activate());
+            await AppHost.Activate(page.ToolbarItems.Single(t => t.Text == "refresh"));
             Request("board");
             Assert.True(await AppHost.OnMain(() => Busy(page)));
             await AppHost.Publish(MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DevicePointInfoFeedback, Hub), Reply(DeviceMessageType.DeviceStateInfo, "board", (1, DevicePointType.On_Off, true, 0)));
@@ -228,25 +226,25 @@ namespace Torbelix.Automation.Tests.Droid
                     Assert.Equal(m.Code.Length, m.CodeLength);
                 }
                 await AppHost.WaitFor(() => AppHost.All(page).OfType<Button>().Count(b => b.Text == "Remote") == 3);
-                await Tap(AppHost.All(page).OfType<Button>().Where(b => b.Text == "Remote").ElementAt(i));
+                await AppHost.Tap(AppHost.All(page).OfType<Button>().Where(b => b.Text == "Remote").ElementAt(i));
                 var remote = await AppHost.WaitForPage<SetTopBoxController>();
                 Assert.Equal(table.Title, remote.Title);
                 STbIrButton Key(Element root, STbIrButtonType type) => AppHost.All(root).OfType<STbIrButton>().Single(b => b.ButtonType == type);
 
-                await Tap(Key(remote, STbIrButtonType.Volume_Up));
+                await AppHost.Tap(Key(remote, STbIrButtonType.Volume_Up));
                 Sent(STbIrButtonType.Volume_Up);
                 if (i == 0)
                 {
                     Assert.Empty(table.Code(STbIrButtonType.Play));
-                    await Tap(Key(remote, STbIrButtonType.Play));   // no timings: nothing sent
-                    await Tap(Key(remote, STbIrButtonType.Home));
+                    await AppHost.Tap(Key(remote, STbIrButtonType.Play));   // no timings: nothing sent
+                    await AppHost.Tap(Key(remote, STbIrButtonType.Home));
                     Sent(STbIrButtonType.Home);
 
-                    await Tap(ByText<Button>(remote, "Keypad"));
+                    await AppHost.Tap(ByText<Button>(remote, "Keypad"));
                     var keypad = await AppHost.WaitForPage<Keypad>();
-                    await Tap(Key(keypad, STbIrButtonType.Key_5));
+                    await AppHost.Tap(Key(keypad, STbIrButtonType.Key_5));
                     Sent(STbIrButtonType.Key_5);
-                    await Tap(ByText<Button>(keypad, "Ok"));
+                    await AppHost.Tap(ByText<Button>(keypad, "Ok"));
                     await AppHost.WaitFor(() => AppHost.Current == remote);
                 }
                 await Back(remote);
@@ -279,24 +277,24 @@ namespace Torbelix.Automation.Tests.Droid
                 var m = Next<EspThermostatMessage>();
                 Assert.Equal(("ac", state, (double)temperature), (m.DestinationId, m.State, m.Temperature));
             }
-            await Tap(power);
+            await AppHost.Tap(power);
             Sent(true, 25);
-            await Tap(power);
+            await AppHost.Tap(power);
             Sent(false, 25);
-            await Tap(power);
+            await AppHost.Tap(power);
             Sent(true, 25);
             await AppHost.WaitFor(() => set.IsEnabled);
 
             var plus = AppHost.Find<FaButton>(page, "BtnIncreseTemp");
             var minus = AppHost.Find<FaButton>(page, "BtnDecreaseTemp");
-            await Tap(set);
+            await AppHost.Tap(set);
             foreach (var (button, times, shown) in new[] { (plus, 7, "30"), (minus, 13, "18"), (plus, 1, "19") })
             {
                 for (var n = 0; n < times; n++)
-                    await Tap(button);
+                    await AppHost.Tap(button);
                 Assert.Equal(shown, await AppHost.OnMain(() => setText.Text));
             }
-            await Tap(set);
+            await AppHost.Tap(set);
             Sent(true, 19);   // and nothing was sent while the set point moved
             await Back(page);
         }
@@ -330,7 +328,7 @@ namespace Torbelix.Automation.Tests.Droid
 
                 foreach (var on in new[] { true, false })
                 {
-                    await Tap(alerts);
+                    await AppHost.Tap(alerts);
                     var m = Next<EspDeviceAlertMessage>();
                     Assert.Equal((id, on, on), (m.DestinationId, m.EnableAlerts, m.AlertState));
                 }

@@ -44,18 +44,6 @@ namespace Torbelix.Automation.Tests.Droid
                 PointInfos = points.Select((p, i) => new DevicePointInfo { PointType = p, Pin = i + 1, IsActive = true }).ToList()
             });
 
-        static IEnumerable<T> All<T>(Element root) => AppHost.All(root).Skip(1).OfType<T>();
-
-        static Task Tap(Button button) => AppHost.OnMain(() => ((IButtonController)button).SendClicked());
-
-        static Task Activate(MenuItem item) => AppHost.OnMain(() => ((IMenuItemController)item).Activate());
-
-        static Task OpenMenu(string title) => AppHost.OnMain(() =>
-        {
-            var menu = ((MasterPage)((MainPage)Application.Current.MainPage).Master).MenuListView;
-            menu.SelectedItem = ((IEnumerable)menu.ItemsSource).Cast<TorbelixMenuItem>().Single(m => m.Title == title);
-        });
-
         /// <summary>Picks a device in AddEditEventDeviceActions by its name; returns the point views.</summary>
         static async Task<List<View>> PickDevice(string name)
         {
@@ -69,14 +57,14 @@ namespace Torbelix.Automation.Tests.Droid
         }
 
         static Task PickerOk() => AppHost.OnMain(() =>
-            ((IButtonController)All<Button>(AppHost.Current).Single(b => b.Text == "Ok")).SendClicked());
+            AppHost.Tap(AppHost.All<Button>(AppHost.Current).Single(b => b.Text == "Ok")));
 
         [Fact]
         public async Task EventList_GetsEventsFromTheHub_ViewsAndDeletesOne()
         {
             await AppHost.ResetAsync();
             await ConnectAsync();
-            await OpenMenu("Events");
+            await AppHost.OpenMenu("Events");
             var page = await AppHost.WaitForPage<EventListPage>();
 
             var get = AppHost.NextOn(EventRequest);
@@ -93,14 +81,14 @@ namespace Torbelix.Automation.Tests.Droid
             Assert.Equal("Wake up", cell.Text);
             Assert.Equal("Sleep", await AppHost.OnMain(() => ((TextCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[1]).Text));
 
-            await Activate(cell.ContextActions.Single(m => m.Text == "View"));
+            await AppHost.Activate(cell.ContextActions.Single(m => m.Text == "View"));
             var view = await AppHost.WaitForPage<ViewEventPage>();
             Assert.Equal("Wake up", Assert.IsType<EventModelInfo>(view.BindingContext).Name);
             Assert.Equal("Wake up", view.Title);
             await AppHost.OnMain(() => view.Navigation.PopAsync());
             await AppHost.WaitForPage<EventListPage>();
 
-            await Activate(cell.ContextActions.Single(m => m.Text == "Delete"));
+            await AppHost.Activate(cell.ContextActions.Single(m => m.Text == "Delete"));
             var delete = Assert.IsType<EventMessage>(AppHost.NextOn(EventRequest));
             Assert.Equal(DeviceMessageType.Event_Delete, delete.MessageType);
             Assert.Equal(new[] { "e1" }, delete.Events.Select(e => e.UniqueId));
@@ -113,7 +101,7 @@ namespace Torbelix.Automation.Tests.Droid
         {
             await AppHost.ResetAsync();
             await ConnectAsync();
-            await OpenMenu("Events");
+            await AppHost.OpenMenu("Events");
             var list = await AppHost.WaitForPage<EventListPage>();
             Assert.NotNull(AppHost.NextOn(EventRequest));
             await AppHost.Publish(EventInfo, new EventMessage { MessageType = DeviceMessageType.Events_Get, Events = new List<EventModelInfo>() });
@@ -129,7 +117,7 @@ namespace Torbelix.Automation.Tests.Droid
             var machineZone = Environment.GetEnvironmentVariable("TZ");
             Environment.SetEnvironmentVariable("TZ", zone);
             TimeZoneInfo.ClearCachedData();
-            await Tap(AppHost.Find<Button>(list, "btnCreateNewEvent"));
+            await AppHost.Tap(AppHost.Find<Button>(list, "btnCreateNewEvent"));
             var page = await AppHost.WaitForPage<AddEditEventPage>();
             var (date, time, tomorrow) = (page.Model.Date, page.Model.Time, DateTime.Today.AddDays(1));
             Environment.SetEnvironmentVariable("TZ", machineZone);
@@ -137,22 +125,22 @@ namespace Torbelix.Automation.Tests.Droid
             Assert.Equal(tomorrow, date);
             Assert.InRange(time, TimeSpan.Zero, TimeSpan.FromMinutes(5));
             var save = page.ToolbarItems.Single(t => t.Text == "save");
-            var entries = All<Entry>(page).ToList();
+            var entries = AppHost.All<Entry>(page).ToList();
 
-            await Activate(save);
+            await AppHost.Activate(save);
             await AppHost.WaitForToast("Invalid Event name!");
             await AppHost.OnMain(() => { entries[0].Text = "Morning"; entries[1].Text = "Lights on"; });
-            await Activate(save);
+            await AppHost.Activate(save);
             await AppHost.WaitForToast("No action added for the event!");
 
             // A device picked with nothing ticked adds no action.
-            var addActions = All<Button>(page).Single(b => b.Text == "Add device actions");
-            await Tap(addActions);
+            var addActions = AppHost.All<Button>(page).Single(b => b.Text == "Add device actions");
+            await AppHost.Tap(addActions);
             await PickDevice("High Power Switch");
             await PickerOk();
             await AppHost.WaitForPage<AddEditEventPage>();
             lock (Android.Widget.Toast.Shown) Android.Widget.Toast.Shown.Clear();
-            await Activate(save);
+            await AppHost.Activate(save);
             await AppHost.WaitForToast("No action added for the event!");
             Assert.Null(AppHost.NextOn(EventRequest, 500));
             Assert.Same(page, AppHost.Current);
@@ -162,33 +150,33 @@ namespace Torbelix.Automation.Tests.Droid
             {
                 Assert.True(AppHost.Find<StackLayout>(page, "pnlDate").IsVisible);
                 AppHost.Find<DatePicker>(page, "ctDatePicker").Date = DateTime.Today.AddDays(1);
-                All<Switch>(page).Single().IsToggled = true;
-                All<TimePicker>(page).Single().Time = new TimeSpan(6, 30, 0);
+                AppHost.All<Switch>(page).Single().IsToggled = true;
+                AppHost.All<TimePicker>(page).Single().Time = new TimeSpan(6, 30, 0);
                 Assert.False(AppHost.Find<StackLayout>(page, "pnlDate").IsVisible);
                 Assert.True(AppHost.Find<StackLayout>(page, "pnlDaySelection").IsVisible);
             });
             foreach (var day in new[] { DaySelection.Monday, DaySelection.Friday, DaySelection.Sunday, DaySelection.Sunday })
-                await Tap(All<TorbelixToggleButton>(page).Single(b => (DaySelection)b.CommandParameter == day));
+                await AppHost.Tap(AppHost.All<TorbelixToggleButton>(page).Single(b => (DaySelection)b.CommandParameter == day));
 
-            await Tap(addActions);
+            await AppHost.Tap(addActions);
             var picker = await AppHost.WaitForPage<AddEditEventDeviceActions>();
             Assert.Equal(new[] { "High Power Switch", "Smart Dimmer" }, (await AppHost.OnMain(() => AppHost.Find<Picker>(picker, "pickDevices").Items.ToList())).OrderBy(n => n));
             var relayPoints = await PickDevice("High Power Switch");
             Assert.Equal(2, relayPoints.Count);
             await AppHost.OnMain(() =>
             {
-                All<CheckBox>(relayPoints[1]).Single().IsChecked = true;
-                All<Switch>(relayPoints[1]).Single().IsToggled = true;
+                AppHost.All<CheckBox>(relayPoints[1]).Single().IsChecked = true;
+                AppHost.All<Switch>(relayPoints[1]).Single().IsToggled = true;
             });
             await PickerOk();
             await AppHost.WaitForPage<AddEditEventPage>();
 
-            await Tap(addActions);
+            await AppHost.Tap(addActions);
             var dimmerPoints = await PickDevice("Smart Dimmer");
             await AppHost.OnMain(() =>
             {
-                All<CheckBox>(dimmerPoints.Single()).Single().IsChecked = true;
-                All<DimmerControl>(dimmerPoints.Single()).Single().Value = 60;
+                AppHost.All<CheckBox>(dimmerPoints.Single()).Single().IsChecked = true;
+                AppHost.All<DimmerControl>(dimmerPoints.Single()).Single().Value = 60;
             });
             await PickerOk();
             await AppHost.WaitForPage<AddEditEventPage>();
@@ -199,7 +187,7 @@ namespace Torbelix.Automation.Tests.Droid
             Assert.Equal(new[] { "ON" }, groups[0].Select(a => a.DisplayActionData));
             Assert.Equal(new[] { "60%" }, groups[1].Select(a => a.DisplayActionData));
 
-            await Activate(save);
+            await AppHost.Activate(save);
             var sent = Assert.IsType<EventMessage>(AppHost.NextOn(EventRequest));
             Assert.Equal(DeviceMessageType.Event_New, sent.MessageType);
             var ev = sent.Events.Single();
@@ -234,11 +222,11 @@ namespace Torbelix.Automation.Tests.Droid
             });
             await AppHost.WaitFor(() => !AppHost.Find<Grid>(control, "busyContainer").IsVisible);
 
-            await Tap(AppHost.Find<Button>(control, "btnSaveHubInfo"));
+            await AppHost.Tap(AppHost.Find<Button>(control, "btnSaveHubInfo"));
             var setup = await AppHost.WaitForPage<GestureSetupChildPage>();
             var tabs = ((GestureDeviceSetup)setup.Parent).Children.Cast<GestureSetupChildPage>().ToList();
             Assert.Equal(new[] { "UP", "DOWN", "LEFT", "RIGHT", "HOLD" }, tabs.Select(t => t.Title));
-            string Shown(GestureSetupChildPage tab) => string.Join("|", All<Label>(AppHost.Find<StackLayout>(tab, "pnlActions")).Where(l => !(l is FaLabel)).Select(l => l.Text.Trim()));
+            string Shown(GestureSetupChildPage tab) => string.Join("|", AppHost.All<Label>(AppHost.Find<StackLayout>(tab, "pnlActions")).Where(l => !(l is FaLabel)).Select(l => l.Text.Trim()));
             Assert.Equal("High Power Switch|On Off Switch     ON", await AppHost.OnMain(() => Shown(tabs[0])));
             Assert.Equal("Smart Dimmer|Dimmer     40%", await AppHost.OnMain(() => Shown(tabs[2])));
 
@@ -246,21 +234,21 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.OnMain(() => ((TabbedPage)setup.Parent).CurrentPage = tabs[1]);
             foreach (var on in new[] { true, false })
             {
-                await Tap(AppHost.Find<Button>(tabs[1], "btnSaveHubInfo"));
+                await AppHost.Tap(AppHost.Find<Button>(tabs[1], "btnSaveHubInfo"));
                 var points = await PickDevice("High Power Switch");
                 await AppHost.OnMain(() =>
                 {
-                    All<CheckBox>(points[1]).Single().IsChecked = true;
-                    All<Switch>(points[1]).Single().IsToggled = on;
+                    AppHost.All<CheckBox>(points[1]).Single().IsChecked = true;
+                    AppHost.All<Switch>(points[1]).Single().IsToggled = on;
                 });
                 await PickerOk();
                 await AppHost.WaitFor(() => AppHost.Current == tabs[1]);
             }
             Assert.Equal("High Power Switch|On Off Switch     OFF", await AppHost.OnMain(() => Shown(tabs[1])));
-            await Tap(AppHost.Find<Button>(tabs[0], "btnclearActions"));
+            await AppHost.Tap(AppHost.Find<Button>(tabs[0], "btnclearActions"));
             Assert.Equal("", await AppHost.OnMain(() => Shown(tabs[0])));
 
-            await Activate(((Page)setup.Parent).ToolbarItems.Single(t => t.Text == "save"));
+            await AppHost.Activate(((Page)setup.Parent).ToolbarItems.Single(t => t.Text == "save"));
             var sent = Assert.IsType<GestureEventMessage>(AppHost.NextOn(GestureRequest));
             Assert.Equal(DeviceMessageType.GestureEvent_New, sent.MessageType);
             var ev = sent.GestureEvents.Single();
@@ -274,7 +262,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.WaitFor(() => AppHost.Find<Grid>(control, "busyContainer").IsVisible);
             await AppHost.Publish(GestureInfo, new GestureEventMessage { MessageType = DeviceMessageType.GestureEvents_Get, DeviceUniueId = "gesture-id", GestureEvents = new List<GestureEventInfo> { ev } });
             await AppHost.WaitFor(() => !AppHost.Find<Grid>(control, "busyContainer").IsVisible);
-            await Tap(AppHost.Find<Button>(control, "btnSaveHubInfo"));
+            await AppHost.Tap(AppHost.Find<Button>(control, "btnSaveHubInfo"));
             setup = await AppHost.WaitForPage<GestureSetupChildPage>();
             tabs = ((GestureDeviceSetup)setup.Parent).Children.Cast<GestureSetupChildPage>().ToList();
             Assert.Equal(new[] { "", "High Power Switch|On Off Switch     OFF" }, await AppHost.OnMain(() => tabs.Take(2).Select(Shown).ToArray()));

@@ -32,7 +32,7 @@ namespace Torbelix.Automation.Tests.Droid
         /// <summary>Opens the add page from the hub list's toolbar, as a tap on "add" would.</summary>
         static async Task<HubAddEditPage> OpenAdd(HubListPage list)
         {
-            await AppHost.OnMain(() => ((IMenuItemController)list.ToolbarItems.Single(t => t.Text == "add")).Activate());
+            await AppHost.Activate(list.ToolbarItems.Single(t => t.Text == "add"));
             return await AppHost.WaitForPage<HubAddEditPage>();
         }
 
@@ -43,7 +43,7 @@ namespace Torbelix.Automation.Tests.Droid
             AppHost.Find<Entry>(page, "txtHubIp").Text = ip;
         });
 
-        static Task Save(HubAddEditPage page) => AppHost.OnMain(() => ((IButtonController)ByText<Button>(page, "Save")).SendClicked());
+        static Task Save(HubAddEditPage page) => AppHost.Tap(ByText<Button>(page, "Save"));
 
         /// <summary>Adds a hub through the hub list's add page and waits for the list to show it.</summary>
         static async Task<HubListPage> AddHub(string name, string key, string ip)
@@ -77,7 +77,7 @@ namespace Torbelix.Automation.Tests.Droid
             });
             var welcome = await AppHost.WaitForPage<WelcomePage>();
             Assert.Equal(name, App.SelecedHub.HubName);
-            await AppHost.OnMain(() => ((IButtonController)ByText<Button>(welcome, button)).SendClicked());
+            await AppHost.Tap(ByText<Button>(welcome, button));
             return welcome;
         }
 
@@ -216,9 +216,9 @@ namespace Torbelix.Automation.Tests.Droid
             var expander = AppHost.Find<Button>(master, "btnExpender");
             Assert.True(expander.IsVisible);
             Assert.False(panel.IsVisible);
-            await AppHost.OnMain(() => ((IButtonController)expander).SendClicked());
+            await AppHost.Tap(expander);
             Assert.True(panel.IsVisible);
-            await AppHost.OnMain(() => ((IButtonController)expander).SendClicked());
+            await AppHost.Tap(expander);
             Assert.False(panel.IsVisible);
 
             var items = ((IEnumerable<TorbelixMenuItem>)master.MenuListView.ItemsSource).ToList();

@@ -50,19 +50,7 @@ namespace Torbelix.Automation.Tests.Droid
             return room;
         }
 
-        static Task Menu(string title) => AppHost.OnMain(() =>
-        {
-            var menu = ((MasterPage)((MainPage)Application.Current.MainPage).Master).MenuListView;
-            menu.SelectedItem = ((IEnumerable<TorbelixMenuItem>)menu.ItemsSource).First(m => m.Title == title);
-        });
-
-        static IEnumerable<T> All<T>(Element element) where T : Element => AppHost.All(element).Skip(1).OfType<T>();
-
-        static Task Click(Button button) => AppHost.OnMain(() => ((IButtonController)button).SendClicked());
-
-        static Task Click(Element page, string text) => Click(All<Button>(page).First(b => b.Text == text));
-
-        static Task Activate(MenuItem item) => AppHost.OnMain(() => ((IMenuItemController)item).Activate());
+        static Task Click(Element page, string text) => AppHost.Tap(AppHost.All<Button>(page).First(b => b.Text == text));
 
         static Cell CellAt(ListView list, int index) => ((ITemplatedItemsView<Cell>)list).TemplatedItems[index];
 
@@ -79,7 +67,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.ResetAsync();
             var hub = await ConnectLocallyAsync(h => AddDevice("old", DeviceType.ESP_HP_OnOff, 0, DevicePointType.On_Off));
             var requestTopic = MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceRegistrationReq, HubKey);
-            await Menu("Settings");
+            await AppHost.OpenMenu("Settings");
             var mode = await AppHost.WaitForPage<CommunicationModeSettingsPage>();
             var tabs = (TabbedPage)mode.Parent;
             var alerts = Platform.Alerts.Count;
@@ -90,7 +78,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.OnMain(() => tabs.CurrentPage = tabs.Children[1]);
             var page = await AppHost.WaitForPage<DeviceDbSetupPage>();
             var refresh = AppHost.Find<Button>(page, "btnRefreshDatabase");
-            await Click(refresh);
+            await AppHost.Tap(refresh);
             Assert.Null(AppHost.NextOn(requestTopic, 1000));
             Assert.Equal(alerts, Platform.Alerts.Count);
 
@@ -100,7 +88,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.OnMain(() => tabs.CurrentPage = tabs.Children[1]);
             await AppHost.WaitFor(() => refresh.IsEnabled);
             Platform.AnswerAlert = a => false;
-            await Click(refresh);
+            await AppHost.Tap(refresh);
             var request = AppHost.NextOn(requestTopic);
             Assert.IsType<ManagedDeviceMessage>(request);
             Assert.Equal(DeviceMessageType.DeviceRegRequested, request.MessageType);
@@ -109,7 +97,7 @@ namespace Torbelix.Automation.Tests.Droid
 
             // Yes empties devices and points.
             Platform.AnswerAlert = null;
-            await Click(refresh);
+            await AppHost.Tap(refresh);
             request = AppHost.NextOn(requestTopic);
             Assert.Equal(DeviceMessageType.DeviceRegRequested, request.MessageType);
             Assert.Empty(await AppHost.OnMain(() => App.Database.GetAllRecords<DeviceModel>()));
@@ -147,28 +135,28 @@ namespace Torbelix.Automation.Tests.Droid
                 AddDevice("lamp", DeviceType.ESP_HP_OnOff, 0, DevicePointType.On_Off);
                 AddDevice("fan", DeviceType.ESP_Dimmer, 0, DevicePointType.Wl_Dimmer);
             });
-            await Menu("Rooms Editor");
+            await AppHost.OpenMenu("Rooms Editor");
             var list = await AppHost.WaitForPage<RoomList>();
             var rooms = AppHost.Find<ListView>(list, "LvRooms");
             Assert.Equal(new[] { "Living Room" }, (await Items<RoomModel>(rooms)).Select(r => r.Name));
 
-            await Activate(list.ToolbarItems.Single(t => t.Text == "+"));
+            await AppHost.Activate(list.ToolbarItems.Single(t => t.Text == "+"));
             var editor = await AppHost.WaitForPage<RoomEditorPage>();
             var room = (RoomModel)editor.BindingContext;
             var save = editor.ToolbarItems.Single(t => t.Text == "save");
-            await Activate(save);
+            await AppHost.Activate(save);
             await AppHost.WaitForToast("Invalid room name!");
-            var name = All<Entry>(editor).First();
+            var name = AppHost.All<Entry>(editor).First();
             await AppHost.OnMain(() => name.Text = " living ROOM ");
-            await Activate(save);
+            await AppHost.Activate(save);
             await AppHost.WaitForToast("Room already exists!");
             Assert.Same(editor, AppHost.Current);
 
             // The room image.
-            await Click(All<Button>(editor).First());
+            await AppHost.Tap(AppHost.All<Button>(editor).First());
             var images = await AppHost.WaitForPage<ImageSelectionPage>();
             var gallery = AppHost.Find<ImageGalleryControl>(images, "imageGallery");
-            await Click(All<Button>(gallery.ItemsContainer.Children[6]).Single());
+            await AppHost.Tap(AppHost.All<Button>(gallery.ItemsContainer.Children[6]).Single());
             await Click(images, "Ok");
             await AppHost.WaitForPage<RoomEditorPage>();
             await AppHost.WaitFor(() => room.RoomImage == "kitchen_100.png");
@@ -181,14 +169,14 @@ namespace Torbelix.Automation.Tests.Droid
                 var available = AppHost.Find<ListView>(picker, "LvDevices");
                 var offered = await Items<DeviceModel>(available);
                 Assert.Equal(new[] { "fan", "lamp" }, offered.Select(d => d.HostName).OrderBy(h => h));
-                await AppHost.OnMain(() => All<CheckBox>(((ViewCell)CellAt(available, offered.FindIndex(d => d.HostName == "lamp"))).View).Single().IsChecked = true);
+                await AppHost.OnMain(() => AppHost.All<CheckBox>(((ViewCell)CellAt(available, offered.FindIndex(d => d.HostName == "lamp"))).View).Single().IsChecked = true);
                 await Click(picker, "Ok");
                 await AppHost.WaitForPage<RoomEditorPage>();
                 Assert.Equal(new[] { "lamp" }, room.Devices.Select(d => d.HostName));
             }
 
             await AppHost.OnMain(() => name.Text = "Kitchen");
-            await Activate(save);
+            await AppHost.Activate(save);
             await AppHost.WaitForToast("New Room added successfully");
             await AppHost.WaitForPage<RoomList>();
             Assert.Equal(new[] { "Kitchen", "Living Room" }, (await Items<RoomModel>(rooms)).Select(r => r.Name).OrderBy(n => n));
@@ -214,10 +202,10 @@ namespace Torbelix.Automation.Tests.Droid
                 AddDevice("lamp", DeviceType.ESP_HP_OnOff, kitchen.Id, DevicePointType.On_Off, DevicePointType.Dimmer);
                 AddDevice("fan", DeviceType.ESP_Dimmer, kitchen.Id, DevicePointType.Wl_Dimmer);
             });
-            await Menu("Rooms Editor");
+            await AppHost.OpenMenu("Rooms Editor");
             var list = await AppHost.WaitForPage<RoomList>();
             var rooms = AppHost.Find<ListView>(list, "LvRooms");
-            await Activate(await ContextAction(rooms, 0, "Edit"));
+            await AppHost.Activate(await ContextAction(rooms, 0, "Edit"));
             var editor = await AppHost.WaitForPage<RoomEditorPage>();
             var lv = AppHost.Find<ListView>(editor, "LvRoomDevices");
             var devices = await Items<DeviceModel>(lv);
@@ -225,9 +213,9 @@ namespace Torbelix.Automation.Tests.Droid
 
             // Edit the lamp's name and its first point's name.
             var lamp = devices.FindIndex(d => d.HostName == "lamp");
-            await Activate(await ContextAction(lv, lamp, "Edit"));
+            await AppHost.Activate(await ContextAction(lv, lamp, "Edit"));
             var deviceEditor = await AppHost.WaitForPage<DeviceEditorPage>();
-            var entries = All<Entry>(deviceEditor).ToList();
+            var entries = AppHost.All<Entry>(deviceEditor).ToList();
             Assert.Equal(3, entries.Count);
             Assert.Equal(devices[lamp].Name, entries[0].Text);
             await AppHost.OnMain(() => { entries[0].Text = "Ceiling lamp"; entries[1].Text = "Main light"; });
@@ -240,14 +228,14 @@ namespace Torbelix.Automation.Tests.Droid
             });
 
             // Remove the fan from the room: it stays, in no room.
-            await Activate(await ContextAction(lv, devices.FindIndex(d => d.HostName == "fan"), "Remove"));
+            await AppHost.Activate(await ContextAction(lv, devices.FindIndex(d => d.HostName == "fan"), "Remove"));
             Assert.Equal(new[] { "lamp" }, (await Items<DeviceModel>(lv)).Select(d => d.HostName));
             Assert.Equal(0, (await AppHost.OnMain(() => Stored("fan"))).RoomId);
 
             // Back to the list, delete the room.
             await AppHost.OnMain(() => editor.Navigation.PopAsync());
             await AppHost.WaitForPage<RoomList>();
-            await Activate(await ContextAction(rooms, 0, "Delete"));
+            await AppHost.Activate(await ContextAction(rooms, 0, "Delete"));
             Assert.Empty(await Items<RoomModel>(rooms));
             Assert.Empty(await AppHost.OnMain(() => App.Database.GetAllRecords<RoomModel>()));
             // Its devices are in no room again.

@@ -48,17 +48,11 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.WaitFor(() => AppHost.Current is HubListPage p && AppHost.Find<ListView>(p, "lvHubs").ItemsSource.Cast<object>().Any());
             await AppHost.OnMain(() => AppHost.Find<ListView>(AppHost.Current, "lvHubs").NotifyRowTapped(0, null));
             var welcome = await AppHost.WaitForPage<WelcomePage>();
-            await AppHost.OnMain(() => ((IButtonController)AppHost.All(welcome).OfType<Button>().First(b => b.Text == "Connect over WiFi")).SendClicked());
+            await AppHost.Tap(AppHost.All(welcome).OfType<Button>().First(b => b.Text == "Connect over WiFi"));
             await AppHost.WaitForPage<Dashboard>();
-            await MenuSettings();
+            await AppHost.OpenMenu("Settings");
             return await AppHost.WaitForPage<CommunicationModeSettingsPage>();
         }
-
-        static Task MenuSettings() => AppHost.OnMain(() =>
-        {
-            var menu = ((MasterPage)((FlyoutPage)Application.Current.MainPage).Flyout).MenuListView;
-            menu.SelectedItem = menu.ItemsSource.Cast<TorbelixMenuItem>().First(i => i.Title == "Settings");
-        });
 
         /// <summary>Publishes raw bytes as a device on the hub's broker.</summary>
         static Task PublishAsDevice(string topic, object message) =>
@@ -114,7 +108,7 @@ namespace Torbelix.Automation.Tests.Droid
             await AppHost.WaitFor(() => commSwitch.IsToggled && label.Text == "Cloud" && !dbPage.IsEnabled);
 
             // Opened again in cloud mode, the page shows that mode.
-            await MenuSettings();
+            await AppHost.OpenMenu("Settings");
             await AppHost.WaitFor(() => AppHost.Current is CommunicationModeSettingsPage again && again != page);
             var shown = await AppHost.OnMain(() => (AppHost.Find<Switch>(AppHost.Current, "switchCommType").IsToggled, AppHost.Find<Label>(AppHost.Current, "lblCommType").Text));
             Assert.Equal((true, "Cloud"), shown);
@@ -135,7 +129,7 @@ namespace Torbelix.Automation.Tests.Droid
             var manager = DependencyService.Get<IAlertServiceManager>();
             Assert.False(manager.IsAlertServiceRunning());
 
-            await AppHost.OnMain(() => ((IButtonController)toggle).SendClicked());
+            await AppHost.Tap(toggle);
             await AppHost.WaitFor(() => App.IsAlertServiceRunning && Active(10000));
             Assert.True(ShownNotification(10000).Notification.Ongoing);
             Assert.True(toggle.State);
@@ -162,7 +156,7 @@ namespace Torbelix.Automation.Tests.Droid
                 Assert.Equal(text, ShownNotification(id).Notification.ContentText);
             }
 
-            await AppHost.OnMain(() => ((IButtonController)toggle).SendClicked());
+            await AppHost.Tap(toggle);
             await AppHost.WaitFor(() => !App.IsAlertServiceRunning && !Active(10000));
             Assert.False(toggle.State);
             Assert.False(manager.IsAlertServiceRunning());
