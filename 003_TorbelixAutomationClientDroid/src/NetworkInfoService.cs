@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Telephony;
 using System;
 using System.Threading.Tasks;
+using Torbelix.Automation.Client.Communication;
 [assembly: Xamarin.Forms.Dependency(typeof(Torbelix.Automation.Client.Droid.NetworkInfoService))]
 
 namespace Torbelix.Automation.Client.Droid
@@ -62,15 +63,9 @@ namespace Torbelix.Automation.Client.Droid
         {
             try
             {
-                // The hub answers when a TCP connect to ip:port completes within five seconds.
-                using (var client = new System.Net.Sockets.TcpClient())
-                {
-                    var connect = client.ConnectAsync(ip, port);
-                    if (await Task.WhenAny(connect, Task.Delay(5000)) != connect)
-                        return false;
-                    await connect;
-                    return client.Connected;
-                }
+                // The hub answers when a TCP connection to ip:port is made, as the app checks
+                // the hub's broker.
+                return await NetworkService.Instance.IsRemoteReachable(ip, port);
             }
             catch (Exception)
             {
