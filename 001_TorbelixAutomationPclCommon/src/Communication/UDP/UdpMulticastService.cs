@@ -166,8 +166,6 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
         {
             var tSrc = new TaskCompletionSource<DeviceMessageBase>();
 
-            await SendMessage(message);
-
             EventHandler<DeviceMessageBase> handler = (s, e) =>
             {
                 if (e.MessageLoopId == message.MessageLoopId)
@@ -175,7 +173,11 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
                     tSrc.TrySetResult(e);
                 }
             };
+            // Listening starts before the request is sent, so a quick reply is not missed.
             this.MessageReceived += handler;
+
+            await SendMessage(message);
+
             // This blocks the current thread for up to 3 seconds; it does not yield while it
             // waits.
             var completed = tSrc.Task.Wait(TimeSpan.FromSeconds(3));
