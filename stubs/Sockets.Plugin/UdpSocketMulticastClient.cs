@@ -37,8 +37,11 @@ namespace Sockets.Plugin
             sender = new UdpClient(new IPEndPoint(IPAddress.Any, 0)) { MulticastLoopback = true, Ttl = (short)TTL };
             client = socket;
             group = new IPEndPoint(address, port);
+            // The own port is taken once here, since Dispose may dispose the sender while a
+            // datagram is being handled.
+            var ownPort = ((IPEndPoint)sender.Client.LocalEndPoint).Port;
             // A thread of its own, so that datagrams are delivered however busy the thread pool is.
-            new Thread(() => ReceiveLoop(socket)) { IsBackground = true }.Start();
+            new Thread(() => ReceiveLoop(socket, ownPort)) { IsBackground = true }.Start();
             return Task.CompletedTask;
         }
 
@@ -51,7 +54,7 @@ namespace Sockets.Plugin
             await sender.SendAsync(data, data.Length, group);
         }
 
-        private void ReceiveLoop(UdpClient socket)
+        private void ReceiveLoop(UdpClient socket, int ownPort)
         {
             while (true)
             {
@@ -69,7 +72,7 @@ namespace Sockets.Plugin
                 {
                     return;
                 }
-                if (remote.Port == ((IPEndPoint)sender.Client.LocalEndPoint).Port)
+                if (remote.Port == ownPort)
                 {
                     continue;
                 }

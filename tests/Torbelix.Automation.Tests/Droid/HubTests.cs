@@ -198,6 +198,21 @@ namespace Torbelix.Automation.Tests.Droid
             var master = (MasterPage)((MainPage)Application.Current.MainPage).Master;
             Assert.Equal("Connected over Cloud", AppHost.Find<Label>(master, "lblConnectionStatus").Text);
             Assert.False(AppHost.Find<Button>(master, "btnExpender").IsVisible);
+
+            // A cloud try left unanswered, then Wi-Fi: a late reply to that try leaves the user on About.
+            await AppHost.OpenMenu("Exit");
+            welcome = await Connect(await AppHost.WaitForPage<HubListPage>(), "Home", "Connect over Cloud");
+            await AppHost.WaitFor(() => !AppHost.Find<Grid>(welcome, "busyContainer").IsVisible);
+            await AppHost.Tap(ByText<Button>(welcome, "Connect over WiFi"));
+            await AppHost.WaitFor(() => Application.Current.MainPage is MainPage);
+            main = Application.Current.MainPage;
+            await AppHost.OpenMenu("About");
+            await AppHost.WaitForPage<AboutPage>();
+            await AppHost.Publish(MqttTopicType.HubToClient_HubInfoReply.ToMqttTopic("K1"), reply);
+            await Task.Delay(1000);
+            Assert.Same(main, Application.Current.MainPage);
+            Assert.IsType<AboutPage>(AppHost.Current);
+            Assert.False(App.UseCloudComm);
         }
 
         [Fact]

@@ -16,6 +16,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
 	{
 		
 		public HubModel HubModel { get; private set; }
+
+		/// <summary>The service of the last cloud try, whose reply handler may still be attached.</summary>
+		private IMqttServiceBase cloudMqttService;
 		
 		/// <summary>
 		/// Start-up screen that offers a local Wi-Fi or a cloud route to the hub. The hub model may
@@ -62,6 +65,12 @@ namespace Torbelix.Automation.Mobile.Client.Views
 					var isConnected = await NetworkService.Instance.IsTorbelixHubReachable(hubModel.HubIpAddress);
 					if (isConnected)
 					{
+						// Connected over Wi-Fi: a late reply to an earlier cloud try is no longer
+						// awaited.
+						if (cloudMqttService != null)
+						{
+							cloudMqttService.MessageRecieved -= OnMqttServiceMessageRecieved;
+						}
 						// Waits a second after a successful probe before the main screen replaces
 						// this one.
 						await Task.Delay(1000);
@@ -138,6 +147,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 				try
 				{
 					var service = await CommFactory.GetMqttService(false);
+					cloudMqttService = service;
 					// The handler detaches itself once the first reply has opened the main screen;
 					// removing it first keeps one subscription when the user retries.
 					service.MessageRecieved -= OnMqttServiceMessageRecieved;
