@@ -46,12 +46,8 @@ namespace Torbelix.Automation.Pcl.Common.Models
 		[TorbelixDescription("Gesture Sensor")]
 		Gesture = 12,
 
-		/// <summary>
-		/// Shares 12 with Gesture, so a point read back as 12 cannot tell the two apart, and the
-		/// name that comes back for 12 is not defined.
-		/// </summary>
 		[TorbelixDescription("IR Blaster")]
-		GenericIR_Blaster = 12,
+		GenericIR_Blaster = 15,
 
 		[TorbelixDescription("Power Monitor Sensor")]
 		PowerMonitor = 13,

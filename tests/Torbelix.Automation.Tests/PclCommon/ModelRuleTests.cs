@@ -16,6 +16,9 @@ namespace Torbelix.Automation.Tests.PclCommon
             Assert.Equal("DishTv", IRProfileType.STB_DishTv.GetTorbelixDescriptionImageFileName());
             // A display name alone leaves the description empty, not the member name.
             Assert.Equal(string.Empty, DevicePointType.Dimmer.GetTorbelixDescription());
+            // Every point type has a number of its own, so each reads back under its own name.
+            Assert.Equal("IR Blaster", DevicePointType.GenericIR_Blaster.GetTorbelixDeviceName());
+            Assert.Equal("Gesture Sensor", DevicePointType.Gesture.GetTorbelixDeviceName());
 
             Assert.Equal("Left", GestureType.Left.GetTorbelixDeviceName());
             Assert.Equal("Left", GestureType.Left.GetTorbelixDescription());

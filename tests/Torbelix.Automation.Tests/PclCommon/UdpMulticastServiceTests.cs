@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Torbelix.Automation.Pcl.Common.Communication.Messages;
 using Torbelix.Automation.Pcl.Common.Communication.UDP;
@@ -39,6 +41,16 @@ namespace Torbelix.Automation.Tests.PclCommon
             Assert.Equal(("esp-1", DeviceMessageType.DeviceInfoReplied), (Assert.IsType<EspDeviceMessage>(reply).HostName, reply.MessageType));
 
             Assert.Null(await phone.RequestData(new DeviceMessageBase { MessageType = DeviceMessageType.Ping, MessageLoopId = "loop-2" }));
+
+            // Waiting for a reply that doesn't come leaves the app's main thread free.
+            await Droid.AppHost.ResetAsync();
+            var unanswered = Droid.AppHost.OnMain(() => phone.RequestData(new DeviceMessageBase { MessageType = DeviceMessageType.Ping, MessageLoopId = "loop-3" }));
+            Assert.True(SpinWait.SpinUntil(() => heard.ToArray().Any(m => m.MessageLoopId == "loop-3"), 3000));
+            await Task.Delay(100);
+            var asked = DateTime.UtcNow;
+            await Droid.AppHost.OnMain(() => 0);
+            Assert.True(DateTime.UtcNow - asked < TimeSpan.FromSeconds(1));
+            Assert.Null(await unanswered);
 
             hub.Stop();
             Assert.False(hub.IsAlive || hub.HasStarted);

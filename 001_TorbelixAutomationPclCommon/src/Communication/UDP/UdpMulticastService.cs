@@ -158,9 +158,7 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
 
         /// <summary>
         /// Sends the message, then waits up to 3 seconds for a reply that carries the same
-        /// MessageLoopId. It returns null on a timeout or when nothing was sent. The handler is
-        /// attached only after the send has completed, so a reply that arrives during the send is
-        /// missed.
+        /// MessageLoopId. It returns null on a timeout or when nothing was sent.
         /// </summary>
         public async Task<DeviceMessageBase> RequestData(DeviceMessageBase message)
         {
@@ -178,9 +176,8 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
 
             await SendMessage(message);
 
-            // This blocks the current thread for up to 3 seconds; it does not yield while it
-            // waits.
-            var completed = tSrc.Task.Wait(TimeSpan.FromSeconds(3));
+            // The wait yields, so the calling thread stays free for up to the 3 seconds.
+            var completed = await Task.WhenAny(tSrc.Task, Task.Delay(TimeSpan.FromSeconds(3))) == tSrc.Task;
             this.MessageReceived -= handler;
 
             return completed ? tSrc.Task.Result : null;
