@@ -24,8 +24,8 @@ namespace Torbelix.Automation.Client.Droid
         public string Id { get; private set; }
 
         /// <summary>
-        /// Returns false for a blank address or any failure while connecting; true means Connect
-        /// returned without throwing.
+        /// Returns false for a blank address, any failure while connecting or a refused connect;
+        /// true means the broker accepted the connect.
         /// </summary>
         public bool Start(string brokerAddress)
         {
@@ -42,7 +42,7 @@ namespace Torbelix.Automation.Client.Droid
                     // starts.
                     mqttClient.Connect(Guid.NewGuid().ToString());
 
-                    return true;
+                    return mqttClient.IsConnected;
                 }
                 return false;
             }
@@ -69,7 +69,7 @@ namespace Torbelix.Automation.Client.Droid
                     // Same as the single-argument Start but sends credentials with the connect.
                     mqttClient.Connect(Guid.NewGuid().ToString(), userName, password);
 
-                    return true;
+                    return mqttClient.IsConnected;
                 }
                 return false;
             }

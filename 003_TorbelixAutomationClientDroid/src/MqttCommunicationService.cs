@@ -25,8 +25,8 @@ namespace Torbelix.Automation.Client.Droid
         public string Id { get; private set; }
 
         /// <summary>
-        /// Returns false for a blank address or a failed connect; each call replaces the existing
-        /// client.
+        /// Returns false for a blank address or a failed or refused connect; each call replaces the
+        /// existing client.
         /// </summary>
         public bool Start(string hubIP)
         {
@@ -40,7 +40,7 @@ namespace Torbelix.Automation.Client.Droid
                     // A new random client id per connect, so no broker session is carried over.
                     mqttClient.Connect(Guid.NewGuid().ToString());
 
-                    return true;
+                    return mqttClient.IsConnected;
                 }
                 return false;
             }

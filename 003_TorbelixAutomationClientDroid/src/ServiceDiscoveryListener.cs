@@ -38,7 +38,9 @@ namespace Torbelix.Automation.Client.Droid
         {
             try
             {
-                // Resolve errors are swallowed so one bad service does not end the scan.
+                // Resolve errors are swallowed so one bad service does not end the scan. Each
+                // service gets a listener of its own, as one still resolving can't be used again.
+                _serviceResolver = new ServiceResolveListner(_hubResolver);
                 _hubResolver.NsdManager.ResolveService(serviceInfo, _serviceResolver);
             }
             catch

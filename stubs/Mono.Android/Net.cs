@@ -84,6 +84,7 @@ namespace Android.Net.Nsd
         private static readonly object Gate = new object();
         private static readonly Dictionary<IRegistrationListener, NsdServiceInfo> Registered = new Dictionary<IRegistrationListener, NsdServiceInfo>();
         private static readonly Dictionary<IDiscoveryListener, string> Discoveries = new Dictionary<IDiscoveryListener, string>();
+        private static readonly HashSet<IResolveListener> Resolving = new HashSet<IResolveListener>();
         private static Task _callbacks = Task.CompletedTask;
 
         public interface IDiscoveryListener
@@ -145,10 +146,14 @@ namespace Android.Net.Nsd
                     Callback(() => listener.OnDiscoveryStopped(serviceType));
         }
 
+        /// <summary>As on the phone, a listener is in use until its resolve has been answered.</summary>
         public void ResolveService(NsdServiceInfo serviceInfo, IResolveListener listener)
         {
             lock (Gate)
             {
+                if (!Resolving.Add(listener))
+                    throw new ArgumentException("listener already in use");
+                Callback(() => { lock (Gate) Resolving.Remove(listener); });
                 var info = Registered.Values.FirstOrDefault(i => i.ServiceName == serviceInfo.ServiceName && SameType(i.ServiceType, serviceInfo.ServiceType));
                 if (info == null)
                     Callback(() => listener.OnResolveFailed(serviceInfo, NsdFailure.InternalError));

@@ -266,6 +266,7 @@ namespace Torbelix.Automation.Client.Droid.Services
     public class AutomationAlertsHandler
 	{
         Torbelix.Automation.Mobile.Client.Communication.Mqtt.IMqttServiceBase _mqttService;
+        bool _stopped;
 
         public AutomationAlertsHandler()
         {
@@ -278,14 +279,15 @@ namespace Torbelix.Automation.Client.Droid.Services
         {
             _mqttService = await CommFactory.GetMqttService(false);
 
-            // If no MQTT service is returned, the handler stays idle and never raises
-            // AlertReceived.
-            if (_mqttService != null)
+            // If no MQTT service is returned, or the handler was stopped meanwhile, it stays idle
+            // and never raises AlertReceived.
+            if (_mqttService != null && !_stopped)
                 _mqttService.MessageRecieved += MqttSrv_MessageRecieved;
         }
 
         public void StopHandler()
         {
+            _stopped = true;
             if (_mqttService != null)
             {
                 _mqttService.MessageRecieved -= MqttSrv_MessageRecieved;

@@ -173,6 +173,9 @@ namespace Torbelix.Automation.Tests.Droid
         {
             await AppHost.ResetAsync();
             var nsd = (NsdManager)Android.App.Application.Context.GetSystemService(Context.NsdService);
+            // Another service of the type is found first, and is still resolving when the hub is found.
+            var other = new Registration();
+            nsd.RegisterService(new NsdServiceInfo { ServiceName = "Printer", ServiceType = "_sshsvc._tcp", Port = 22 }, NsdProtocol.Dns, other);
             var hub = new Registration();
             nsd.RegisterService(new NsdServiceInfo { ServiceName = "GocHub", ServiceType = "_sshsvc._tcp", Port = 22 }, NsdProtocol.Dns, hub);
             try
@@ -216,6 +219,7 @@ namespace Torbelix.Automation.Tests.Droid
             finally
             {
                 nsd.UnregisterService(hub);
+                nsd.UnregisterService(other);
             }
 
             var watch = Stopwatch.StartNew();
@@ -287,6 +291,28 @@ namespace Torbelix.Automation.Tests.Droid
             var again = Read<TorbelixMqttMessage>(NextJsonOn("dc2d/device/register"));
             Assert.NotEqual(request.ClientId, again.ClientId);
             await AppHost.OnMain(() => link.Stop());
+        }
+
+        [Fact]
+        public async Task MqttClients_StartFalseWhenTheBrokerRefuses()
+        {
+            await AppHost.ResetAsync();
+            Func<ValidatingConnectionEventArgs, Task> refuse = e =>
+            {
+                e.ReasonCode = MQTTnet.Protocol.MqttConnectReasonCode.BadUserNameOrPassword;
+                return Task.CompletedTask;
+            };
+            AppHost.Broker.ValidatingConnectionAsync += refuse;
+            try
+            {
+                Assert.False(DependencyService.Get<IMqttCommClient>(DependencyFetchTarget.NewInstance).Start(HubIp, "user", "wrong"));
+                Assert.False(DependencyService.Get<IMqttCommClient>(DependencyFetchTarget.NewInstance).Start(HubIp));
+                Assert.False(DependencyService.Get<Client.IMqttClient>(DependencyFetchTarget.NewInstance).Start(HubIp));
+            }
+            finally
+            {
+                AppHost.Broker.ValidatingConnectionAsync -= refuse;
+            }
         }
 
         [Fact]
