@@ -175,10 +175,14 @@ namespace Torbelix.Automation.Mobile.Client.Data
         public bool CleanAndInsertRecords<T>(IEnumerable<T> records) where T : class, ISqliteModel, new() {
             try {
                 lock (locker) {
-                    // The delete and the insert are not wrapped in one transaction. If InsertAll
-                    // fails, the table stays empty and false is returned.
-                    database.DeleteAll<T>();
-                    return database.InsertAll(records, true) > 0;
+                    // The delete and the insert run in one transaction. If InsertAll fails, the
+                    // delete is rolled back, the old rows stay and false is returned.
+                    var count = 0;
+                    database.RunInTransaction(() => {
+                        database.DeleteAll<T>();
+                        count = database.InsertAll(records, false);
+                    });
+                    return count > 0;
                 }
             } catch (SQLiteException ex) {
                 return false;
@@ -273,15 +277,15 @@ namespace Torbelix.Automation.Mobile.Client.Data
         /// Add records to database. Update if record exist
         /// </summary>
         /// <param name="models">Models will be added to database</param>
-        /// <param name="matchCondition">Condition used to update records existing in database</param>
-        public bool InsertOrUpdateMany<T>(IEnumerable<T> models, Func<T, bool> matchCondition) where T : class, ISqliteModel, new() {
+        /// <param name="matchCondition">Condition used to update records existing in database: (model, stored record)</param>
+        public bool InsertOrUpdateMany<T>(IEnumerable<T> models, Func<T, T, bool> matchCondition) where T : class, ISqliteModel, new() {
             try {
                 var result = true;
                 foreach (var model in models) {
-                        // matchCondition does not depend on the current model, so every model
-                        // takes the same branch: all updates or all inserts. A Func predicate is
-                        // evaluated in memory over the whole table.
-                        if (IsExists<T>(matchCondition)) { result &= UpdateRecord(model); }
+                        // matchCondition is tested against each model in turn, so stored models
+                        // are updated and new ones inserted. A Func predicate is evaluated in
+                        // memory over the whole table.
+                        if (IsExists<T>(r => matchCondition(model, r))) { result &= UpdateRecord(model); }
                         else { result &= InsertRecord(model); }
                     }
                     
@@ -339,10 +343,8 @@ namespace Torbelix.Automation.Mobile.Client.Data
                     UniqueId = deviceInfo.UniqueId                    
                     };
                     var points = new List<DevicePointModel>();
-                    // PointInfos is not null-checked here, unlike in FromDeviceInfoToDevice. A
-                    // null list throws, and the catch turns the whole batch into an empty
-                    // sequence.
-                    foreach (var point in deviceInfo.PointInfos) {
+                    // A device reported without points is kept with an empty point list.
+                    foreach (var point in deviceInfo.PointInfos ?? Enumerable.Empty<DevicePointInfo>()) {
                         var pointModel = new DevicePointModel { 
                             DeviceName = point.DeviceName,
                             IsActive = point.IsActive,
@@ -362,9 +364,9 @@ namespace Torbelix.Automation.Mobile.Client.Data
             } catch {
 
             }
-            // Any exception during conversion yields an empty sequence rather than a partial list.
-            // A null input returns null instead.
-            return Enumerable.Empty<DeviceModel>();
+            // Any exception during conversion yields null rather than a partial list, as a null
+            // input does, so callers can tell it from an empty one.
+            return null;
         }
 
         DeviceModel FromDeviceInfoToDevice(DeviceInfo deviceInfo) {
@@ -405,6 +407,8 @@ namespace Torbelix.Automation.Mobile.Client.Data
             var hub = App.SelecedHub;
             if (hub == null) { return; }
             var devices =FromDeviceInfosToDevices(deviceInfos);
+            // Nothing to save, or the list could not be read: the stored devices are kept.
+            if (devices == null) { return; }
 
 
             // delete
@@ -439,10 +443,9 @@ namespace Torbelix.Automation.Mobile.Client.Data
                 // the call still returns true.
                 var dbDevice = GetRecord<DeviceModel>(d => d.UniqueId == device.UniqueId);
                 if (dbDevice == null) { // add device
-                    // Points are inserted before the device. The insert results are ignored, so a
-                    // failed insert still returns true.
-                    if (device.Points != null) { InsertRecords(device.Points); }
-                    InsertRecord(device);
+                    // Points are inserted before the device. A failed insert returns false.
+                    if (device.Points != null && device.Points.Any() && !InsertRecords(device.Points)) { return false; }
+                    return InsertRecord(device);
                 }
                 return true;
             }
