@@ -39,6 +39,10 @@ namespace Torbelix.Automation.Mobile.Client.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            // The picker is filled on the first appearance only; the page shown again after
+            // another page covered it keeps its rows and its single handler.
+            if (pickDevices.Items.Count > 0)
+                return;
 
             if (_deviceDictionary != null)
             {
@@ -131,9 +135,8 @@ namespace Torbelix.Automation.Mobile.Client.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // SetResult throws if called twice, so the page must not disappear a second time after
-            // this.
-            Tcs.SetResult(hasResult);
+            // Only the first disappearance reports a result; a later one leaves it as it is.
+            Tcs.TrySetResult(hasResult);
         }
 
         void OnOkClicked(object sender, EventArgs args)

@@ -15,8 +15,6 @@ namespace Torbelix.Automation.Mobile.Client.Views {
         
         public DeviceDbSetupPage() {
             this.InitializeComponent();
-
-            Client.App.CommModeChanged += this.App_CommModeChanged;
         }
 
         void App_CommModeChanged(object sender, Client.CommModeChangedArgs e)
@@ -28,7 +26,16 @@ namespace Torbelix.Automation.Mobile.Client.Views {
         {
             base.OnAppearing();
 
+            Client.App.CommModeChanged -= this.App_CommModeChanged;
+            Client.App.CommModeChanged += this.App_CommModeChanged;
             this.CheckForCloudMode();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // The app's event is static: a page left attached would be kept alive by it.
+            Client.App.CommModeChanged -= this.App_CommModeChanged;
         }
 
         private void CheckForCloudMode()

@@ -53,9 +53,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
             var curViewModel = BindingContext as DeviceModel;
             if (curViewModel == null || curViewModel.Points == null) return;
 
+            // The container is cleared first, so a second appearance shows each point once.
+            this.devicePointContainer.Children.Clear();
             foreach (var point in curViewModel.Points) {
-                // Each appearance adds one view per point without clearing the container, so a
-                // second appearance would show every point twice.
                 var vl = (Resources ["deviePointDataTemplate"] as DataTemplate).CreateContent() as ViewCell;
                 if (vl != null && vl.View != null) {
                     vl.View.BindingContext = point;
@@ -82,9 +82,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
         {
             base.OnDisappearing();
 
-            // SetResult throws if the task is already completed, so this must run only once; a
-            // second disappearance of the same page instance would raise here.
-            this.tcs.SetResult(this.hasResult);
+            // Only the first disappearance reports a result; a later one (the page shown again
+            // after another page covered it) leaves the reported result as it is.
+            this.tcs.TrySetResult(this.hasResult);
         }
 
         /// <summary>

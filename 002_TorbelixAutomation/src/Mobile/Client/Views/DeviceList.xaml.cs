@@ -75,9 +75,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
         {
             base.OnDisappearing();
 
-            // Completing the task here means every way of closing the page ends the await, but a
-            // second disappearance would throw because the result is already set.
-            this.tcs.SetResult(this.hasResult);
+            // Completing the task here means every way of closing the page ends the await; a
+            // second disappearance leaves the first result as it is.
+            this.tcs.TrySetResult(this.hasResult);
         }
 
         /// <summary>

@@ -132,9 +132,8 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
-			// A second disappearance of this instance would call SetResult again on a completed
-			// source and throw.
-			tcs.SetResult(hasResult);
+			// Only the first disappearance reports a result; a later one leaves it as it is.
+			tcs.TrySetResult(hasResult);
 		}
 
 		private void OnOkClicked(object sender, System.EventArgs args)

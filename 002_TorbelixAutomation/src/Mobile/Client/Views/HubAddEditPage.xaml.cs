@@ -57,6 +57,11 @@ namespace Torbelix.Automation.Mobile.Client.Views
 
 		private async void OnSaveHubInfoClicked(object sender, EventArgs args)
 		{
+			// The hub is already saved and the page is closing: a further tap does nothing.
+			if (tcs.Task.IsCompleted) {
+				return;
+			}
+
 			// Validate Hub information
 			if (string.IsNullOrWhiteSpace (txtHubName.Text)) {
 				UserMessageHelper.ShowToast ("Invalid Hub name !");
@@ -92,8 +97,6 @@ namespace Torbelix.Automation.Mobile.Client.Views
 			}
 
 
-			// SetResult may be called only once per page instance; a second save tap would throw
-			// here.
 			tcs.SetResult (true);
 			// Close the modal
 			await Navigation.PopModalAsync ();

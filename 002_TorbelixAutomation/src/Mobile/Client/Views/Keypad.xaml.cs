@@ -32,6 +32,15 @@ namespace Torbelix.Automation.Mobile.Client.Views
 			__mqttService = await Torbelix.Automation.Client.Communication.Mqtt.CommFactory.GetMqttService(false);
 		}
 
+		/// <summary>
+		/// However the keypad is closed, PageClosedTask completes, so the caller's await ends.
+		/// </summary>
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			tcs.TrySetResult(true);
+		}
+
 		void OnOkClicked(object sender, EventArgs args)
 		{
 			Navigation.PopModalAsync();
