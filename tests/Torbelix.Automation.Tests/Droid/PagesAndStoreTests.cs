@@ -50,7 +50,14 @@ namespace Torbelix.Automation.Tests.Droid
             // The start: Splash, then the hub list (App.OnStart).
             await Open<Splash>(() => Application.Current.MainPage = new Splash());
             var hubs = await Open<HubListPage>(() => Application.Current.MainPage = new NavigationPage(new HubListPage()));
-            await Close(await Open<HubAddEditPage>(() => ((IMenuItemController)hubs.ToolbarItems.Single()).Activate()));
+            // A second tap on Save while the page closes saves nothing more and ends nothing.
+            var add = await Open<HubAddEditPage>(() => ((IMenuItemController)hubs.ToolbarItems.Single()).Activate());
+            await AppHost.OnMain(() => { AppHost.Find<Entry>(add, "txtHubName").Text = "Office"; AppHost.Find<Entry>(add, "txtHubId").Text = "hub-2"; AppHost.Find<Entry>(add, "txtHubIp").Text = "127.0.0.1"; });
+            await AppHost.OnMain(() => Click(add, "Save"));
+            await AppHost.WaitFor(() => AppHost.Current == hubs && App.Database.GetAllRecords<HubModel>().Count() == 2);
+            await AppHost.OnMain(() => Click(add, "Save"));
+            await Task.Delay(1000);
+            Assert.Equal(new[] { "Home", "Office" }, App.Database.GetAllRecords<HubModel>().Select(h => h.HubName));
             await Close(await Open<HubAddEditPage>(() => ContextAction(AppHost.Find<ListView>(hubs, "lvHubs"), 0, "Edit")));
             await Open<WelcomePage>(() => Tap(AppHost.Find<ListView>(hubs, "lvHubs"), 0));
             Assert.Equal(hub.Id, App.SelecedHub.Id);
@@ -70,7 +77,15 @@ namespace Torbelix.Automation.Tests.Droid
             var rooms = await Open<RoomList>(() => Menu("Rooms Editor"));
             var editor = await Open<RoomEditorPage>(() => ContextAction(AppHost.Find<ListView>(rooms, "LvRooms"), 0, "Edit"));
             Assert.Equal(room.Id, ((RoomModel)editor.BindingContext).Id);
-            await Close(await Open<DeviceList>(() => Click(editor, "Add devices")));
+            // Tapped twice, "Add devices" opens two lists: the covered one reports first (nothing),
+            // the top one its pick; closing the covered one after that changes nothing.
+            var second = await Open<DeviceList>(() => { Click(editor, "Add devices"); Click(editor, "Add devices"); });
+            var first = (DeviceList)Application.Current.MainPage.Navigation.ModalStack[0];
+            ((IEnumerable<DeviceModel>)second.BindingContext).Single().IsSelected = true;
+            await AppHost.OnMain(() => Click(second, "Ok"));
+            await AppHost.OnMain(() => Click(first, "Cancel"));
+            await AppHost.WaitFor(() => AppHost.Current == editor);
+            Assert.Equal("esp-ESP_TouchBoard", ((RoomModel)editor.BindingContext).Devices.Last().HostName);
             await Close(await Open<ImageSelectionPage>(() => Click(editor, b => b.ImageSource != null)));
             var deviceEditor = await Open<DeviceEditorPage>(() => ContextAction(AppHost.Find<ListView>(editor, "LvRoomDevices"), 0, "Edit"));
             Assert.NotEmpty(AppHost.Find<StackLayout>(deviceEditor, "devicePointContainer").Children);
@@ -110,7 +125,9 @@ namespace Torbelix.Automation.Tests.Droid
                 {
                     var stb = await Open<SetTopBoxController>(() => Click(control, "Remote"));
                     Assert.Equal(DevicePointType.IR_STB_TataSky, ((DevicePointModel)stb.BindingContext).PointType);
-                    await Close(await Open<Keypad>(() => Click(stb, "Keypad")));
+                    var keypad = await Open<Keypad>(() => Click(stb, "Keypad"));
+                    await AppHost.OnMain(() => Click(keypad, "Ok"));
+                    await AppHost.WaitFor(() => keypad.PageClosedTask.IsCompleted);
                     await Close(stb);
                 }
                 if (control is GestureDeviceControl)
@@ -147,6 +164,21 @@ namespace Torbelix.Automation.Tests.Droid
             Assert.True(db.DeleteRecord(hub));
             Assert.False(db.DeleteRecord<HubModel>(hub.Id));
             Assert.Equal(new[] { "Office" }, db.GetAllRecords<HubModel>().Select(h => h.HubName));
+
+            // A batch of a stored hub and a new one: the stored one is updated, the new one added.
+            var office = db.GetAllRecords<HubModel>().Single();
+            office.HubName = "Head office";
+            Assert.True(db.InsertOrUpdateMany(new[] { office, new HubModel { HubName = "Barn" } }, (m, r) => r.Id == m.Id));
+            Assert.Equal(new[] { "Head office", "Barn" }, db.GetAllRecords<HubModel>().Select(h => h.HubName));
+
+            // The hub's device list replaces the stored one; a device without points is kept, and
+            // no list at all leaves the stored devices as they are.
+            App.SelecedHub = office;
+            var board = new DeviceInfo { HostName = "esp-1", UniqueId = "u1", DeviceType = DeviceType.ESP_TouchBoard, PointInfos = new[] { new DevicePointInfo { DeviceName = "esp-1", PointType = DevicePointType.On_Off, IsActive = true } } };
+            db.SaveDevices(new[] { board, new DeviceInfo { HostName = "esp-2", UniqueId = "u2", DeviceType = DeviceType.ESP_SmokeDetector } });
+            db.SaveDevices(null);
+            App.SelecedHub = null;
+            Assert.Equal(new[] { "u1:1", "u2:0" }, db.GetAllDevices(office).Select(d => d.UniqueId + ":" + d.Points.Count()));
 
             var kitchen = new RoomModel { Name = "Kitchen" };
             Assert.True(db.SaveRoom(kitchen));
