@@ -14,6 +14,7 @@ using Torbelix.Automation.Pcl.Common.IR.STB.Mappings;
 using Torbelix.Automation.Pcl.Common.Models;
 using Xamarin.Forms;
 using Xunit;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
 
 namespace Torbelix.Automation.Tests.Droid
 {
@@ -338,6 +339,38 @@ namespace Torbelix.Automation.Tests.Droid
                 await AppHost.WaitFor(() => alerts.State);
                 await Back(page);
             }
+        }
+
+        [Fact]
+        public async Task NoFeedback_OnlyTheLatestRequestOfTheShownPageTimesOut()
+        {
+            await AppHost.ResetAsync();
+            var types = new[] { DeviceType.ESP_GasLeakageDetector, DeviceType.ESP_LaserDevice, DeviceType.ESP_AC_Thermostat, DeviceType.ESP_SmokeDetector };
+            var room = await Room(types.Select(t => Dev(t, t.ToString(), (t == DeviceType.ESP_AC_Thermostat ? DevicePointType.Thermostat : DevicePointType.Alert_On_Off, 1, true))).ToArray());
+            var alerts = 0;
+            Platform.AnswerAlert = a => { alerts++; return null; };
+
+            // The user leaves three pages while they still wait for their device.
+            for (var i = 0; i < 3; i++)
+            {
+                Page page = i == 0 ? await Open<GasDetectorDeviceControl>(room, i) : i == 1 ? await Open<LaserDeviceControl>(room, i) : (Page)await Open<ThermostatDeviceControl>(room, i);
+                Request(types[i].ToString());
+                await AppHost.WaitFor(() => Busy(page));
+                await Back(page);
+            }
+            var smoke = await Open<SmokeDetectorDeviceControl>(room, 3);
+            Request(types[3].ToString());
+            var first = DateTime.UtcNow;
+            await AppHost.WaitFor(() => Busy(smoke));
+            // Half a minute on, still without an answer, the user asks again.
+            await Task.Delay(TimeSpan.FromSeconds(30));
+            await AppHost.Activate(smoke.ToolbarItems.Single());
+            Request(types[3].ToString());
+
+            // Past the minute of the first request and of the left pages, the page still waits for the second.
+            await Task.Delay(first.AddSeconds(63) - DateTime.UtcNow);
+            Assert.Equal((true, true, 0), await AppHost.OnMain(() => (AppHost.Current == smoke, Busy(smoke), alerts)));
+            await Back(smoke);
         }
     }
 }

@@ -16,6 +16,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         private volatile bool _feedbackStates;
         private volatile bool _updateDelayRequired;
         private DeviceModel _deviceModel;
+        private int _refreshCount;
 
         public GasDetectorDeviceControl()
         {
@@ -61,6 +62,8 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                 return;
 
             _mqttService = await CommFactory.GetMqttService();
+            if (_mqttService == null)
+                return;
 
             // This subscribes each time the page appears, and OnDisappearing removes it, so
             // handlers do not pile up.
@@ -80,9 +83,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
             _mqttService.SendRoomDevicesInfoRequest(new List<DeviceModel> { deviceModel });
             ToggleBusy(true);
-            // CheckDeviceInfoTask returns false, so this one-minute timer fires once per refresh
-            // and never repeats.
-            Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+            // CheckDeviceInfoTask returns false, so this one-minute timer fires once and never
+            // repeats; it checks only while this is still the latest refresh of the shown page.
+            var refresh = ++_refreshCount;
+            Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
         }
 
         private bool CheckDeviceInfoTask()
@@ -177,6 +181,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+
+            // A pending timeout no longer applies once the page is left; OnAppearing's refresh
+            // starts a new one.
+            _refreshCount++;
 
             if (_mqttService != null)
             {

@@ -18,6 +18,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private IMqttServiceBase mqttService;
         private GestureLocalModel gestureEventModel;
+        private int _refreshCount;
 
         public GestureDeviceControl(DeviceModel deviceModel)
         {
@@ -47,6 +48,15 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
             OnRefresh();
         }
 
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            // A pending timeout no longer applies once the page is left; OnAppearing's refresh
+            // starts a new one.
+            _refreshCount++;
+        }
+
         private async void OnRefresh()
         {
             mqttService = await CommFactory.GetMqttService();
@@ -63,8 +73,9 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                 ToggleBusy(true);
 
                 // One-shot timeout: CheckDeviceInfoTask returns false, so the timer fires once, a
-                // minute after each refresh; repeated refreshes each start their own timer.
-                Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+                // minute after each refresh; only the latest refresh of the shown page checks it.
+                var refresh = ++_refreshCount;
+                Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
             }
         }
 

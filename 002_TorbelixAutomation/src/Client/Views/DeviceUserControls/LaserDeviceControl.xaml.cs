@@ -18,6 +18,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         private volatile bool _updateDelayRequired;
 
         private DeviceModel _deviceModel;
+        private int _refreshCount;
 
         public LaserDeviceControl()
         {
@@ -82,6 +83,8 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                 // handler attached once. The refresh follows the subscription so its reply is not
                 // missed.
                 _mqttService = await CommFactory.GetMqttService(false);
+                if (_mqttService == null)
+                    return;
                 _mqttService.MessageRecieved += MqttService_MessageRecieved;
                 OnRefresh();
             }
@@ -98,7 +101,9 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                 _mqttService.SendRoomDevicesInfoRequest(new List<DeviceModel> { deviceInfo });
 
                 ToggleBusy(true);
-                Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+                // Only the latest refresh of the shown page checks for its timeout.
+                var refresh = ++_refreshCount;
+                Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
             }
         }
 
@@ -119,7 +124,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                 }
             });
 
-            // Returning false makes the timer fire only once per refresh.
+            // Returning false makes the timer fire only once.
             return false;
         }
 
@@ -187,6 +192,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+
+            // A pending timeout no longer applies once the page is left; OnAppearing's refresh
+            // starts a new one.
+            _refreshCount++;
 
             if (_mqttService != null)
             {

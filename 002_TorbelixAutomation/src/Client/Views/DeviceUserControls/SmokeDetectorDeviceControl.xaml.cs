@@ -16,6 +16,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         private volatile bool _feedbackStates;
         private volatile bool _updateDelayRequired;
         private DeviceModel _deviceModel;
+        private int _refreshCount;
         public static readonly BindableProperty StateProperty = BindableProperty.Create<LaserDeviceControl, bool>(w => w.State,
                                                                                                                     false,
                                                                                                                     BindingMode.OneWay,
@@ -70,6 +71,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
             if (BindingContext is DeviceModel)
             {
                 _mqttService = await CommFactory.GetMqttService(false);
+                if (_mqttService == null)
+                {
+                    return;
+                }
                 _mqttService.MessageRecieved += MqttService_MessageRecieved;
 
                 OnRefresh();
@@ -95,8 +100,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
                 ToggleBusy(true);
 
-                // Each refresh starts its own one-minute timeout check.
-                Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+                // Each refresh starts its own one-minute timeout check, which applies only while it
+                // is still the latest refresh of the shown page.
+                var refresh = ++_refreshCount;
+                Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
             }
         }
 
@@ -186,6 +193,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+
+            // A pending timeout no longer applies once the page is left; OnAppearing's refresh
+            // starts a new one.
+            _refreshCount++;
 
             if (_mqttService != null)
             {

@@ -23,6 +23,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         private volatile bool _feedbackStates;
         private volatile bool _updateDelayRequired;
         private DeviceModel _deviceModel;
+        private int _refreshCount;
 
         public static readonly BindableProperty RoomTemperatureProperty = BindableProperty.Create<ThermostatDeviceControl, int>(w => w.RoomTemperature, 20, BindingMode.OneWay,
             propertyChanged: (bindable, oldvalue, newvalue) => { });
@@ -112,6 +113,7 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
             if (_deviceModel == null) return;
 
             this._mqttService = await CommFactory.GetMqttService();
+            if (_mqttService == null) return;
 
             // Subscribed on each appearance and removed in OnDisappearing, so handlers do not pile
             // up when the page is shown again.
@@ -132,13 +134,14 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
             // The busy overlay also marks a pending request for CheckDeviceInfoTask.
             ToggleBusy(true);
 
-            // Set time until no feedback
-            Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+            // Set time until no feedback; only the latest refresh of the shown page checks it
+            var refresh = ++_refreshCount;
+            Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
         }
 
         private bool CheckDeviceInfoTask()
         {
-            // Runs once a minute after each refresh. busyContainer still being visible means no
+            // Runs once, a minute after the latest refresh. busyContainer still being visible means no
             // matching reply arrived, because any matching message or Cancel hides it. If Cancel
             // was pressed, no alert is shown.
             Device.BeginInvokeOnMainThread(async () =>
@@ -152,7 +155,8 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                     await this.Navigation.PopAsync();
                 }
             });
-            // Returning false makes the timer fire only once. A new refresh starts a new one.
+            // Returning false makes the timer fire only once. A new refresh starts a new one and
+            // makes this one's check lapse.
             return false;
         }
 
@@ -217,6 +221,10 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+
+            // A pending timeout no longer applies once the page is left; OnAppearing's refresh
+            // starts a new one.
+            _refreshCount++;
 
             if (_mqttService != null)
                 _mqttService.MessageRecieved -= MqttService_MessageRecieved;
