@@ -28,6 +28,8 @@ namespace Torbelix.Automation.Tests.Droid
         const string Hub = "hub1";
         static readonly string Command = MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, Hub);
         static readonly string Feedback = MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceInfoFeedback, Hub);
+        static readonly string GestureRequest = MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_GestureEventRequest, Hub);
+        static readonly string GestureInfo = MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_GestureEventInfo, Hub);
 
         static T ByText<T>(Element root, string text) where T : Button => AppHost.All(root).OfType<T>().First(b => b.Text == text);
 
@@ -371,6 +373,34 @@ namespace Torbelix.Automation.Tests.Droid
             await Task.Delay(first.AddSeconds(63) - DateTime.UtcNow);
             Assert.Equal((true, true, 0), await AppHost.OnMain(() => (AppHost.Current == smoke, Busy(smoke), alerts)));
             await Back(smoke);
+        }
+
+        [Fact]
+        public async Task Gesture_AReplyWithoutEventsLeavesEveryGestureEmpty()
+        {
+            await AppHost.ResetAsync();
+            var room = await Room(Dev(DeviceType.GestureSensor, "gesture", (DevicePointType.Gesture, 1, true)));
+            var page = await Open<GestureDeviceControl>(room, 0);
+            async Task<GestureSetupChildPage> Answer(IEnumerable<GestureEventInfo> events)
+            {
+                Assert.Equal(DeviceMessageType.GestureEvents_Get, AppHost.NextOn(GestureRequest)?.MessageType);
+                await AppHost.WaitFor(() => Busy(page));
+                await AppHost.Publish(GestureInfo, new GestureEventMessage { MessageType = DeviceMessageType.GestureEvents_Get, DeviceUniueId = "gesture", GestureEvents = events });
+                await AppHost.WaitFor(() => !Busy(page));
+                await AppHost.Tap(AppHost.Find<Button>(page, "btnSaveHubInfo"));
+                return await AppHost.WaitForPage<GestureSetupChildPage>();
+            }
+            var up = await Answer(new[] { new GestureEventInfo { GestureDeviceUniqueId = "gesture", GestureActions = new List<GestureActionInfo>
+                { new GestureActionInfo { DeviceUniqueId = "hp", DevicePointUniquePin = 1, DevicePointType = DevicePointType.On_Off, OnOffState = true, GestureType = GestureType.Up } } } });
+            Assert.Single(up.ActionsData);
+
+            // The user clears UP's only action and saves; the hub, now holding no events for the sensor, answers without any.
+            await AppHost.Tap(AppHost.Find<Button>(up, "btnclearActions"));
+            await AppHost.Activate(((Page)up.Parent).ToolbarItems.Single(t => t.Text == "save"));
+            Assert.Equal(DeviceMessageType.GestureEvent_New, AppHost.NextOn(GestureRequest)?.MessageType);
+            await AppHost.WaitFor(() => AppHost.Current == page);
+            up = await Answer(null);
+            Assert.Empty(up.ActionsData);
         }
     }
 }

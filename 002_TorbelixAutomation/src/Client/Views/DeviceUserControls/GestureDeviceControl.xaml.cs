@@ -123,16 +123,16 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
             var gestureEvents = message.GestureEvents;
 
+            // The hub's reply replaces every gesture's list; a gesture it doesn't name, or every
+            // gesture when it sends no events, is left empty.
+            gestureEventModel.UpGestureActions = new List<GestureActionInfo>();
+            gestureEventModel.DownGestureActions = new List<GestureActionInfo>();
+            gestureEventModel.LeftGestureActions = new List<GestureActionInfo>();
+            gestureEventModel.RightGestureActions = new List<GestureActionInfo>();
+            gestureEventModel.HoldGestureActions = new List<GestureActionInfo>();
+
             if (gestureEvents != null)
             {
-                // The hub's reply replaces every gesture's list; a gesture it doesn't name is left
-                // empty.
-                gestureEventModel.UpGestureActions = new List<GestureActionInfo>();
-                gestureEventModel.DownGestureActions = new List<GestureActionInfo>();
-                gestureEventModel.LeftGestureActions = new List<GestureActionInfo>();
-                gestureEventModel.RightGestureActions = new List<GestureActionInfo>();
-                gestureEventModel.HoldGestureActions = new List<GestureActionInfo>();
-
                 // Only the first gesture event in the message is used; any further events are
                 // ignored.
                 var gestureEvent = gestureEvents.FirstOrDefault();
