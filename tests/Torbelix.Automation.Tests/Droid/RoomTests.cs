@@ -286,5 +286,56 @@ namespace Torbelix.Automation.Tests.Droid
                 await AppHost.WaitForPage<RoomDevicesPage>();
             }
         }
+
+        [Fact]
+        public async Task RoomController_TakesAnswersAfterTheRemoteAndNoTimeoutOnceLeft()
+        {
+            await AppHost.ResetAsync();
+            await ConnectLocallyAsync(h =>
+            {
+                var kitchen = AddRoom("Kitchen", h);
+                AddDevice("stb", DeviceType.ESP_STB_IR, kitchen.Id, DevicePointType.IR_STB_TataSky);
+                AddDevice("board", DeviceType.SmartTouchBoard, kitchen.Id, DevicePointType.On_Off);
+            });
+            await Tap(AppHost.Find<ListView>(AppHost.Current, "LvRooms"), 0);
+            var roomPage = await AppHost.WaitForPage<RoomDevicesPage>();
+            var lv = AppHost.Find<ListView>(roomPage, "LvDevices");
+            async Task<RoomControllerPage> Open(string host)
+            {
+                await AppHost.WaitFor(() => AppHost.Current == roomPage);
+                await Tap(lv, (await Items<DeviceModel>(lv)).FindIndex(d => d.HostName == host));
+                return await AppHost.WaitForPage<RoomControllerPage>();
+            }
+
+            // Back from the remote, the page still takes its device's answer; one that comes
+            // without the device, as the hub may send it, changes nothing.
+            var stb = await Open("stb");
+            Assert.Equal("u-stb", AppHost.NextOn(MqttTopics.ToMqttTopic(MqttTopicType.ClientToHub_DeviceCommand, HubKey))?.DestinationId);
+            await Click(stb, "Remote");
+            var remote = await AppHost.WaitForPage<SetTopBoxController>();
+            await AppHost.OnMain(() => remote.Navigation.PopAsync());
+            await AppHost.WaitFor(() => AppHost.Current == stb);
+            var feedback = MqttTopics.ToMqttTopic(MqttTopicType.HubToClient_DeviceInfoFeedback, HubKey);
+            await AppHost.Publish(feedback, new ManagedDeviceMessage { MessageType = DeviceMessageType.DeviceInfoReplied, ClientId = "u-stb" });
+            await AppHost.Publish(feedback, new ManagedDeviceMessage
+            {
+                MessageType = DeviceMessageType.DeviceInfoReplied, ClientId = "u-stb",
+                Device = new DeviceInfo { HostName = "stb", PointInfos = new List<DevicePointInfo> { new DevicePointInfo { Pin = 1, PointType = DevicePointType.IR_STB_TataSky, State = true, IsActive = true } } }
+            });
+            await AppHost.WaitFor(() => ((DeviceModel)stb.BindingContext).Points.Single().State);
+
+            // The board's page is left while its state is still asked for: a minute later no
+            // timeout alert comes and the room's page stays.
+            await AppHost.OnMain(() => stb.Navigation.PopAsync());
+            var board = await Open("board");
+            await AppHost.WaitFor(() => AppHost.Find<Grid>(board, "busyContainer").IsVisible);
+            await AppHost.OnMain(() => board.Navigation.PopAsync());
+            await AppHost.WaitFor(() => AppHost.Current == roomPage);
+            int Timeouts() { lock (Platform.Alerts) return Platform.Alerts.Count(a => a.Title == "SLI Smart Home"); }
+            var timeouts = Timeouts();
+            await Task.Delay(TimeSpan.FromSeconds(63));
+            Assert.Equal(timeouts, Timeouts());
+            Assert.Same(roomPage, AppHost.Current);
+        }
     }
 }

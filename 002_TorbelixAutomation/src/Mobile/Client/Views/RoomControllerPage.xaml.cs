@@ -30,6 +30,11 @@ namespace Torbelix.Automation.Mobile.Client.Views
         /// as new commands.
         /// </summary>
         private volatile bool _feedbackStates = false;
+        /// <summary>
+        /// Counts the state requests; a one-minute check applies only while no newer request has
+        /// been sent and the page has not been left since its own.
+        /// </summary>
+        private int _refreshCount;
 
         #endregion
 
@@ -63,7 +68,8 @@ namespace Torbelix.Automation.Mobile.Client.Views
                 if (deviceModel.DeviceType != DeviceType.ESP_STB_IR)
                 {
                     ToggleBusy(true);
-                    Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+                    var refresh = ++_refreshCount;
+                    Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
                 }
             }
         }
@@ -88,7 +94,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
             });
 
             // Returning false makes the timer fire only once. Each refresh starts its own
-            // one-minute check.
+            // one-minute check, which a newer refresh or leaving the page makes void.
             return false;
         }
 
@@ -115,13 +121,15 @@ namespace Torbelix.Automation.Mobile.Client.Views
         }
 
         /// <summary>
-        /// The handler is detached and the controls are cleared because OnAppearing subscribes
-        /// nothing but rebuilds every control each time the page is shown. Clearing here stops
-        /// duplicate rows from appearing.
+        /// The handler is detached while the page is hidden, and OnAppearing attaches it again.
+        /// The controls are cleared because OnAppearing rebuilds every control each time the page
+        /// is shown. Clearing here stops duplicate rows from appearing.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            // A pending timeout no longer applies once the page is left; OnAppearing asks again.
+            _refreshCount++;
             if (_mqttService != null)
                 _mqttService.MessageRecieved -= MqttService_MessageRecieved;
             deviceContainer.Children.Clear();
@@ -133,10 +141,15 @@ namespace Torbelix.Automation.Mobile.Client.Views
             _deviceModel = BindingContext as DeviceModel;
             if (_deviceModel == null || _deviceModel.Points == null) return;
 
-            // The state request is sent only if the service is already available. Otherwise the
-            // page is built without asking the device for its state.
+            // With the service already here, the handler is attached again and the state is asked
+            // for; otherwise InitCommService does both once the service arrives. Removing before
+            // adding keeps exactly one subscription.
             if (_mqttService != null)
+            {
+                _mqttService.MessageRecieved -= MqttService_MessageRecieved;
+                _mqttService.MessageRecieved += MqttService_MessageRecieved;
                 OnRefresh();
+            }
 
             DeviceCollection = new ObservableCollection<DeviceModel>();
             DeviceCollection.Add(_deviceModel);
@@ -209,7 +222,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
                     lock (_lock)
                     {
                         var managedDeviceMsg = message as ManagedDeviceMessage;
-                        if (managedDeviceMsg == null) return;
+                        if (managedDeviceMsg == null || managedDeviceMsg.Device == null) return;
 
                         var device = managedDeviceMsg.Device;
 
