@@ -10,6 +10,11 @@ namespace Torbelix.Automation.Mobile.Client.Views
 	public partial class EventListPage : ContentPage
 	{
 		private IMqttServiceBase mqttService;
+		/// <summary>
+		/// Counts the list requests; a one-minute check applies only while no newer request has
+		/// been sent and the page has not been left since its own.
+		/// </summary>
+		private int _refreshCount;
 
 		public EventListPage()
 		{
@@ -44,8 +49,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
 
 				ToggleBusy(true);
 				// One-shot timeout: the callback returns false, so it fires once, a minute after
-				// each refresh.
-				Device.StartTimer(TimeSpan.FromMinutes(1), CheckDeviceInfoTask);
+				// each refresh; a newer refresh or leaving the page makes it void.
+				var refresh = ++_refreshCount;
+				Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
 			}
 		}
 
@@ -55,6 +61,19 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			// A list request still unanswered when the page was left gets its timeout again.
+			if (busyContainer.IsVisible)
+			{
+				var refresh = ++_refreshCount;
+				Device.StartTimer(TimeSpan.FromMinutes(1), () => refresh == _refreshCount && CheckDeviceInfoTask());
+			}
+		}
+
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			// A pending timeout no longer applies once the page is left.
+			_refreshCount++;
 		}
 
 		private bool CheckDeviceInfoTask()

@@ -94,9 +94,12 @@ namespace Torbelix.Automation.Mobile.Client.Views
 			}
 			catch (Exception)
 			{
-				// An exception skips the lines that hide the busy indicator, so it stays visible
-				// after this toast.
+				// An exception skips the lines that hide the busy indicator above, so it is hidden
+				// here too.
 				UserMessageHelper.ShowToast("Hub not found!  Please make sure your Hub is online and setup in your App.");
+				busyContainer.IsVisible = false;
+				busyIndicator.IsVisible = false;
+				busyIndicator.IsRunning = false;
 			}
 		}
 
