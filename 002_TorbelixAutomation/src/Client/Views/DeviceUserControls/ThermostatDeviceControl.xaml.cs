@@ -141,8 +141,8 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
         private bool CheckDeviceInfoTask()
         {
-            // Runs once, a minute after the latest refresh. busyContainer still being visible means no
-            // matching reply arrived, because any matching message or Cancel hides it. If Cancel
+            // Runs once, a minute after the latest refresh. busyContainer still being visible means
+            // no matching reply arrived, because any matching message or Cancel hides it. If Cancel
             // was pressed, no alert is shown.
             Device.BeginInvokeOnMainThread(async () =>
             {
