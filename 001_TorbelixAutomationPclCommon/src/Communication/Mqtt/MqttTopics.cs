@@ -105,19 +105,19 @@ namespace Torbelix.Automation.Pcl.Common.Communication.Mqtt
                 case MqttTopicType.HubToClient_DeviceInfoFeedback:
                     return string.Format(HubToClient_DeviceInfoFeedback, hubId);
                 case MqttTopicType.HubToClient_DevicePointInfoFeedback:
-                    return string.Format(HubToClient_DevicePointInfoFeedback, hubId); ;
+                    return string.Format(HubToClient_DevicePointInfoFeedback, hubId);
                 case MqttTopicType.HubToClient_DeviceRegistrationReply:
-                    return string.Format(HubToClient_DeviceRegistrationReply, hubId); ;
+                    return string.Format(HubToClient_DeviceRegistrationReply, hubId);
                 case MqttTopicType.ClientToHub_DeviceCommand:
-                    return string.Format(ClientToHub_DeviceCommand, hubId); ;
+                    return string.Format(ClientToHub_DeviceCommand, hubId);
                 case MqttTopicType.ClientToHub_DeviceRegistrationReq:
-                    return string.Format(ClientToHub_DeviceRegistrationReq, hubId); ;
+                    return string.Format(ClientToHub_DeviceRegistrationReq, hubId);
                 case MqttTopicType.ClientToHub_HubInfoRequest:
-                    return string.Format(ClientToHub_HubInfoRequest, hubId); ;
+                    return string.Format(ClientToHub_HubInfoRequest, hubId);
                 case MqttTopicType.ClientToHub_EventRequest:
                     return string.Format(ClientToHub_EventRequest, hubId);
                 case MqttTopicType.ClientToHub_GestureEventRequest:
-                    return string.Format(ClientToHub_GestureEventRequest, hubId);; 
+                    return string.Format(ClientToHub_GestureEventRequest, hubId);
                 case MqttTopicType.ClientToHub_IrMessageRequest:
                     return string.Format(ClientToHub_IrMessageRequest, hubId);
                 case MqttTopicType.HubToClient_HubInfoReply:
@@ -125,24 +125,24 @@ namespace Torbelix.Automation.Pcl.Common.Communication.Mqtt
                 case MqttTopicType.HubToClient_EventInfo:
                     return string.Format(HubToClient_EventInfo, hubId);
                 case MqttTopicType.HubToClient_GestureEventInfo:
-                    return string.Format(HubToClient_GestureEventInfo, hubId);; 
+                    return string.Format(HubToClient_GestureEventInfo, hubId);
                 case MqttTopicType.HubToClient_IrMessageInfo:
-                    return string.Format(HubToClient_IrMessageInfo, hubId); ;
+                    return string.Format(HubToClient_IrMessageInfo, hubId);
                 case MqttTopicType.HubToDevice_DeviceCommand:
                     // These topics are formatted with no arguments, which is valid only because
                     // their templates contain no slot. Adding a {0} to one of them would make
                     // string.Format throw a FormatException.
-                    return string.Format(HubToDevice_DeviceCommand); ;
+                    return string.Format(HubToDevice_DeviceCommand);
                 case MqttTopicType.HubToDevice_DeviceRegistrationReq:
-                    return string.Format(HubToDevice_DeviceRegistrationReq);; 
+                    return string.Format(HubToDevice_DeviceRegistrationReq);
                 case MqttTopicType.HubToDevice_DeviceInfoRequest:
-                    return string.Format(HubToDevice_DeviceInfoRequest);; 
+                    return string.Format(HubToDevice_DeviceInfoRequest);
                 case MqttTopicType.DeviceToHub_DeviceInfoFeedback:
-                    return string.Format(DeviceToHub_DeviceInfoFeedback);; 
+                    return string.Format(DeviceToHub_DeviceInfoFeedback);
                 case MqttTopicType.DeviceToHub_DevicePointInfoFeedback:
-                    return string.Format(DeviceToHub_DevicePointInfoFeedback); ;
+                    return string.Format(DeviceToHub_DevicePointInfoFeedback);
                 case MqttTopicType.DeviceToHub_DeviceRegistrationReply:
-                    return string.Format(DeviceToHub_DeviceRegistrationReply); ;
+                    return string.Format(DeviceToHub_DeviceRegistrationReply);
                 case MqttTopicType.GatewayInfoRequestTopic:
                     return string.Format(GatewayInfoRequestTopic, hubId);
                 case MqttTopicType.GatewayReplyResponseTopic:
