@@ -97,10 +97,10 @@ namespace Torbelix.Automation.Pcl.Common.Models
                 // encode is left out, so the count matches the entries in the stream.
                 var encodedStates = message.States.Select(ControlState.ToBytes).Where(b => b != null).ToList();
                 writer.Write(encodedStates.Count);
-               foreach (var apiBytes in encodedStates)
+               foreach (var stateBytes in encodedStates)
                 {
-                    writer.Write(apiBytes.Length);
-                    writer.Write(apiBytes);
+                    writer.Write(stateBytes.Length);
+                    writer.Write(stateBytes);
                 }
                 writer.Flush();
             }
@@ -129,19 +129,19 @@ namespace Torbelix.Automation.Pcl.Common.Models
             {
                 devicePointStatesMsg.DeviceName = reader.ReadString();
                 // A count of zero or less reads no entries and leaves an empty list, not null.
-                var apiCount = reader.ReadInt32();
+                var stateCount = reader.ReadInt32();
 
-                if (apiCount > 0)
+                if (stateCount > 0)
                 {
-                    for (int index = 0; index < apiCount; index++)
+                    for (int index = 0; index < stateCount; index++)
                     {
-                        var apiBytesCount = reader.ReadInt32();
+                        var stateLength = reader.ReadInt32();
                         // Each entry is read through its own length prefix, so a state that cannot
                         // be decoded is skipped without losing alignment for the next one.
-                        var api = ControlState.ToControlState(reader.ReadBytes(apiBytesCount));
-                        if (api != null)
+                        var state = ControlState.ToControlState(reader.ReadBytes(stateLength));
+                        if (state != null)
                         {
-                            tempStates.Add(api);
+                            tempStates.Add(state);
                         }
                     }
                 }

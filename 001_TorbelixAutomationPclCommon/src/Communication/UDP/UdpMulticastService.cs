@@ -16,8 +16,8 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
 
         private UdpSocketMulticastClient socketClient;
         private string clientId;
-        private string __multicastAddress;
-        private int __port;
+        private string multicastAddress;
+        private int port;
 
         #endregion
 
@@ -28,8 +28,8 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
         /// </summary>
         public UdpMulticastService(string multicastAddress, int port)
         {
-            __multicastAddress = multicastAddress;
-            __port = port;
+            this.multicastAddress = multicastAddress;
+            this.port = port;
         }
 
         #endregion
@@ -83,7 +83,7 @@ namespace Torbelix.Automation.Pcl.Common.Communication.UDP
                 // Any failure while joining falls through to Stop, which clears the socket. Start
                 // therefore never throws, and the caller has to check HasStarted to learn whether
                 // the join worked.
-                await socketClient.JoinMulticastGroupAsync(__multicastAddress, __port);
+                await socketClient.JoinMulticastGroupAsync(multicastAddress, port);
 
                 HasStarted = true;
             }

@@ -76,12 +76,12 @@ namespace Torbelix.Automation.Pcl.Common.IR.STB.Mappings
             if (CodeMappings.ContainsKey(buttonType))
             {
                var result = CodeMappings.FirstOrDefault(k => k.Key == buttonType);
-                uint myVar;
+                uint code;
                 // Parsing fails on text that is not a plain number or is too large for a uint. For
                 // example, "12582924" parses and comes back as new uint[] { 12582924 }.
-                if (uint.TryParse(result.Value, out myVar))
+                if (uint.TryParse(result.Value, out code))
                 {
-                    return new uint[] { myVar };
+                    return new uint[] { code };
                 }
                return null;
             }
