@@ -11,16 +11,16 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 {
     public partial class ThermostatDeviceControl : ContentPage
     {
-        /// <summary>
-        /// Set on each user change. The next status message for this device is then skipped so it
-        /// does not overwrite the value the user just picked; only that one message is skipped.
-        /// </summary>
         private IMqttServiceBase _mqttService;
         /// <summary>
         /// True only while device values are copied into the properties, so state-change handlers
         /// can tell device updates from user input.
         /// </summary>
         private volatile bool _feedbackStates;
+        /// <summary>
+        /// Set on each user change. The next status message for this device is then skipped so it
+        /// does not overwrite the value the user just picked; only that one message is skipped.
+        /// </summary>
         private volatile bool _updateDelayRequired;
         private DeviceModel _deviceModel;
         private int _refreshCount;
