@@ -80,8 +80,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication
                 // handler runs on the MQTT client's thread.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    var res = App.Database.SaveDevice(device);
-                    if (res)
+                    if (App.Database.SaveDevice(device))
                     {
                         // An alert is only shown once a main page exists, so a restore arriving
                         // during start-up is saved silently.

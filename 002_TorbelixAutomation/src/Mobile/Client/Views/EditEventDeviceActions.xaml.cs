@@ -114,9 +114,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 			if (template == null)
 				return null;
 
-			var content = template.CreateContent();
-
-			var viewCell = content as ViewCell;
+			var viewCell = template.CreateContent() as ViewCell;
 			if (viewCell == null)
 				return null;
 

@@ -296,8 +296,7 @@ namespace Torbelix.Automation.Mobile.Client.Communication.Mqtt
                 Device.BeginInvokeOnMainThread(
                     () =>
                     {
-                        var deviceType = message.DeviceType.GetTorbelixDeviceName();
-                        UserMessageHelper.ShowToast($"New Device info received: {deviceType}");
+                        UserMessageHelper.ShowToast($"New Device info received: {message.DeviceType.GetTorbelixDeviceName()}");
                     } );
             }
 
