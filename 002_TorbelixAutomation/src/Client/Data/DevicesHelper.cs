@@ -25,7 +25,7 @@ namespace Torbelix.Automation.Client.Data
 
             // Only switches, dimmers and boards of these types, and MotionSensor, are kept; every
             // other device type is left out.
-            var temp = devices.Where(d => (d.DeviceType == DeviceType.LP_On_Off)
+            var filteredDevices = devices.Where(d => (d.DeviceType == DeviceType.LP_On_Off)
                                           || (d.DeviceType == DeviceType.HP_On_Off)
                                           || (d.DeviceType == DeviceType.MotionSensor)
                                           || (d.DeviceType == DeviceType.Dimmer)
@@ -39,9 +39,9 @@ namespace Torbelix.Automation.Client.Data
             // matching devices get keys 0, 1 and 2.
             var deviceDictionary = new Dictionary<int, DeviceModel>();
             // Each item is added once under a distinct index, so Add never meets a duplicate key.
-            for (int i = 0; i < temp.Count(); i++)
+            for (int i = 0; i < filteredDevices.Count(); i++)
             {
-                deviceDictionary.Add(i, temp.ElementAt(i));
+                deviceDictionary.Add(i, filteredDevices.ElementAt(i));
             }
 
             return deviceDictionary;

@@ -53,15 +53,15 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
 
             if (result == true && page.SelectedModel != null && page.SelectedModel.Points != null)
             {
-                var d = page.SelectedModel;
+                var selectedDevice = page.SelectedModel;
                 foreach (var point in page.SelectedModel.Points)
                 {
                     if (point.IsSelected)
                     {
                         var eventAction = new GestureActionInfo()
                         {
-                            DeviceId = d.Id,
-                            DeviceUniqueId = d.UniqueId,
+                            DeviceId = selectedDevice.Id,
+                            DeviceUniqueId = selectedDevice.UniqueId,
                             DevicePointId = point.Id,
                             DevicePointUniquePin = point.Pin,
                             OnOffState = point.State,
@@ -69,16 +69,16 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                             DevicePointType = point.PointType,
                             GestureType = this.GestureType,
                             PointName = point.Name,
-                            DeviceName = d.Name
+                            DeviceName = selectedDevice.Name
                         };
 
                         // A device point is identified by device unique id plus pin, so picking
                         // the same point again updates its existing entry instead of adding a
                         // duplicate.
-                        var eventActionInDic =
+                        var existingAction =
                             this.ActionsData.FirstOrDefault(a => a.DeviceUniqueId == eventAction.DeviceUniqueId &&
                                                                 a.DevicePointUniquePin == eventAction.DevicePointUniquePin);
-                        if (eventActionInDic == null)
+                        if (existingAction == null)
                         {
                             this.ActionsData.Add(eventAction);
                         }
@@ -86,9 +86,9 @@ namespace Torbelix.Automation.Client.Views.DeviceUserControls
                         {
                             // Only the state and levels are refreshed; names, ids and point type
                             // keep the values from the first time the point was added.
-                            eventActionInDic.OnOffState = eventAction.OnOffState;
-                            eventActionInDic.DimmLevel = eventAction.DimmLevel;
-                            eventActionInDic.TemparatureLevel = eventAction.TemparatureLevel;
+                            existingAction.OnOffState = eventAction.OnOffState;
+                            existingAction.DimmLevel = eventAction.DimmLevel;
+                            existingAction.TemparatureLevel = eventAction.TemparatureLevel;
                         }
                     }
                 }

@@ -148,7 +148,7 @@ namespace Torbelix.Automation.Mobile.Client.Data
             }
         }
 
-        public int  InsertRecordAndGetId<T>(T record) where T : class, ISqliteModel, new() {
+        public int  InsertRecordAndGetCount<T>(T record) where T : class, ISqliteModel, new() {
             try {
                 lock (locker) {
                     // SQLite-net's Insert returns the number of rows inserted, not the new key. A
@@ -505,8 +505,8 @@ namespace Torbelix.Automation.Mobile.Client.Data
                     // In SQLite-net, Insert returns the row count and assigns the generated key to
                     // the model's primary-key property, so devices take the new room's Id from
                     // roomModel.Id once the insert has added a row.
-                    var roomId = InsertRecordAndGetId(roomModel);
-                     if(roomId >0 && roomModel.Devices != null) {
+                    var insertedRows = InsertRecordAndGetCount(roomModel);
+                     if(insertedRows >0 && roomModel.Devices != null) {
                         
                         foreach (var device in roomModel.Devices) {
                             device.RoomId = roomModel.Id;

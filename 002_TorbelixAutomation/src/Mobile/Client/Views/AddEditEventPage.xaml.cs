@@ -121,8 +121,8 @@ namespace Torbelix.Automation.Mobile.Client.Views
             await Navigation.PushModalAsync(addDeviceActionPage);
 
             // Completes when the modal disappears; true only when OK was tapped.
-            var selectedModel = await addDeviceActionPage.PageClosedTask;
-            if (selectedModel)
+            var result = await addDeviceActionPage.PageClosedTask;
+            if (result)
             {
                 DeviceModel deviceModel = addDeviceActionPage.SelectedModel;
                 if (deviceModel != null && deviceModel.Points != null)
@@ -183,7 +183,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
                                       group c by c.DeviceName into cGroup
                                       select cGroup;
 
-                List<DeviceActionGroup> groupOfColorItems =
+                List<DeviceActionGroup> deviceActionGroups =
                     new List<DeviceActionGroup>();
 
                 foreach (var grp in grpByDeviceName)
@@ -193,9 +193,9 @@ namespace Torbelix.Automation.Mobile.Client.Views
                     aGroup.SubHeading = App.Database.GetRecord<DeviceModel>(grp.First().DeviceId)?.DeviceDescription;
                     // Only selected actions are listed, though unselected ones stay in the model.
                     aGroup.AddRange(grp.Where(d => d.IsSelected).ToList());
-                    groupOfColorItems.Add(aGroup);
+                    deviceActionGroups.Add(aGroup);
                 }
-                lvDeviceActions.ItemsSource = groupOfColorItems;
+                lvDeviceActions.ItemsSource = deviceActionGroups;
             }
         }
 

@@ -56,10 +56,10 @@ namespace Torbelix.Automation.Mobile.Client.Views
             // The container is cleared first, so a second appearance shows each point once.
             this.devicePointContainer.Children.Clear();
             foreach (var point in curViewModel.Points) {
-                var vl = (Resources ["deviePointDataTemplate"] as DataTemplate).CreateContent() as ViewCell;
-                if (vl != null && vl.View != null) {
-                    vl.View.BindingContext = point;
-                    this.devicePointContainer.Children.Add (vl.View);
+                var viewCell = (Resources ["deviePointDataTemplate"] as DataTemplate).CreateContent() as ViewCell;
+                if (viewCell != null && viewCell.View != null) {
+                    viewCell.View.BindingContext = point;
+                    this.devicePointContainer.Children.Add (viewCell.View);
                 }
 
             }		

@@ -141,14 +141,14 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		public async void OnDeleteEvent(object sender, EventArgs e)
 		{
 			var mi = ((MenuItem)sender);
-			var id = mi.CommandParameter as EventModelInfo;
+			var eventModelInfo = mi.CommandParameter as EventModelInfo;
 
-			if (id == null)
+			if (eventModelInfo == null)
 				return;
 
 			if (mqttService != null)
 			{
-				mqttService.SendDeleteEvent(id);
+				mqttService.SendDeleteEvent(eventModelInfo);
 				// The list is asked for again, so the deleted event leaves the screen.
 				OnRefresh();
 			}
@@ -157,12 +157,12 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		public async void OnViewEvent(object sender, EventArgs e)
 		{
 			var mi = ((MenuItem)sender);
-			var id = mi.CommandParameter as EventModelInfo;
+			var eventModelInfo = mi.CommandParameter as EventModelInfo;
 
-			if (id == null)
+			if (eventModelInfo == null)
 				return;
 
-			await Navigation.PushAsync(new ViewEventPage(id));
+			await Navigation.PushAsync(new ViewEventPage(eventModelInfo));
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 {
     public partial class Keypad : ContentPage
     {
-		private IMqttServiceBase __mqttService;
+		private IMqttServiceBase _mqttService;
 
 		public Keypad()
         {
@@ -29,7 +29,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		protected override async void OnAppearing()
         {
             base.OnAppearing();
-			__mqttService = await Torbelix.Automation.Client.Communication.Mqtt.CommFactory.GetMqttService(false);
+			_mqttService = await Torbelix.Automation.Client.Communication.Mqtt.CommFactory.GetMqttService(false);
 		}
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 		private void OnIRButton(STbIrButtonType buttonType)
 		{
 			var devicePoint = BindingContext as DevicePointModel;
-			if (devicePoint == null || __mqttService == null)
+			if (devicePoint == null || _mqttService == null)
 			{
 				return;
 			}
@@ -82,7 +82,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 				uint[] rawCodes = TataSkyRawCodesMapping.GetCode(buttonType);
 				if (rawCodes != null && rawCodes.Length > 0)
 				{
-					__mqttService.SendIrCodeMessage(rawCodes, TataSkyRawCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, TataSkyRawCodesMapping.BitLength);
+					_mqttService.SendIrCodeMessage(rawCodes, TataSkyRawCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, TataSkyRawCodesMapping.BitLength);
 				}
 			}
 			else if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.IR_STB_Airtel)
@@ -90,7 +90,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 				uint[] rawCodes = AirtelCodesMapping.GetCode(buttonType);
 				if (rawCodes != null && rawCodes.Length > 0)
 				{
-					__mqttService.SendIrCodeMessage(rawCodes, AirtelCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, AirtelCodesMapping.BitLength);
+					_mqttService.SendIrCodeMessage(rawCodes, AirtelCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, AirtelCodesMapping.BitLength);
 				}
 			}
 			else if (devicePoint.PointType == Pcl.Common.Models.DevicePointType.IR_STB_DishTv)
@@ -98,7 +98,7 @@ namespace Torbelix.Automation.Mobile.Client.Views
 				uint[] rawCodes = DishTvCodesMapping.GetCode(buttonType);
 				if (rawCodes != null && rawCodes.Length > 0)
 				{
-					__mqttService.SendIrCodeMessage(rawCodes, DishTvCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, DishTvCodesMapping.BitLength);
+					_mqttService.SendIrCodeMessage(rawCodes, DishTvCodesMapping.ProtocalType, devicePoint.ParentDeviceUniqueId, DishTvCodesMapping.BitLength);
 				}
 			}
 		}

@@ -43,14 +43,14 @@ namespace Torbelix.Automation.Mobile.Client.Views
             InitializeComponent();
             InitCommService();
 
-            ToolbarItem addHubTbItem = null;
+            ToolbarItem refreshItem = null;
             // Only iOS and Android get a toolbar item. On other platforms null is added.
             if (Device.OS == TargetPlatform.iOS)
-                addHubTbItem = new ToolbarItem("refresh", null, () => { OnRefresh(); }, ToolbarItemOrder.Default, 0);
+                refreshItem = new ToolbarItem("refresh", null, () => { OnRefresh(); }, ToolbarItemOrder.Default, 0);
             if (Device.OS == TargetPlatform.Android)
-                addHubTbItem = new ToolbarItem("refresh", "refresh32", () => { OnRefresh(); }, ToolbarItemOrder.Default, 0);
+                refreshItem = new ToolbarItem("refresh", "refresh32", () => { OnRefresh(); }, ToolbarItemOrder.Default, 0);
 
-            ToolbarItems.Add(addHubTbItem);
+            ToolbarItems.Add(refreshItem);
         }
 
         #region Event Handlers

@@ -14,7 +14,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
     
     public class SetTopBoxController : global::Xamarin.Forms.ContentPage {
         
-        private IMqttServiceBase __mqttService;
+        private IMqttServiceBase _mqttService;
 
         private DevicePointModel devicePointModel;
 
@@ -49,7 +49,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
                 Title = "Videocon D2H Controller";
             }
 
-            this.__mqttService = await CommFactory.GetMqttService();
+            this._mqttService = await CommFactory.GetMqttService();
         }
 
         private async void OnKeypadButtonClicked(object sender, EventArgs args)
@@ -82,14 +82,14 @@ namespace Torbelix.Automation.Mobile.Client.Views {
 
         private void OnIRButton(STbIrButtonType buttonType)
         {
-            if (this.devicePointModel == null || __mqttService == null) return;
+            if (this.devicePointModel == null || _mqttService == null) return;
 
             if (this.devicePointModel.PointType == DevicePointType.IR_STB_TataSky)
             {
                 uint[] code = TataSkyRawCodesMapping.GetCode(buttonType);
                 if (code != null && code.Length > 0)
                 {
-                    __mqttService.SendIrCodeMessage(code, TataSkyRawCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, TataSkyRawCodesMapping.BitLength);
+                    _mqttService.SendIrCodeMessage(code, TataSkyRawCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, TataSkyRawCodesMapping.BitLength);
                 }
             }
             else if (this.devicePointModel.PointType == DevicePointType.IR_STB_Airtel)
@@ -97,7 +97,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
                 uint[] code = AirtelCodesMapping.GetCode(buttonType);
                 if (code != null && code.Length > 0)
                 {
-                    __mqttService.SendIrCodeMessage(code, AirtelCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, AirtelCodesMapping.BitLength);
+                    _mqttService.SendIrCodeMessage(code, AirtelCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, AirtelCodesMapping.BitLength);
                 }
             }
             else if (this.devicePointModel.PointType == DevicePointType.IR_STB_DishTv)
@@ -105,7 +105,7 @@ namespace Torbelix.Automation.Mobile.Client.Views {
                 uint[] code = DishTvCodesMapping.GetCode(buttonType);
                 if (code != null && code.Length > 0)
                 {
-                    __mqttService.SendIrCodeMessage(code, DishTvCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, DishTvCodesMapping.BitLength);
+                    _mqttService.SendIrCodeMessage(code, DishTvCodesMapping.ProtocalType, this.devicePointModel.ParentDeviceUniqueId, DishTvCodesMapping.BitLength);
                 }
             }
         }

@@ -54,10 +54,10 @@ namespace Torbelix.Automation.Mobile.Client.Views.Behaviours
 		/// </summary>
 		protected virtual void HandleTextChanged(object sender, TextChangedEventArgs e)
 		{
-			var roomName = sender as Entry;
-			if (roomName == null)
+			var entry = sender as Entry;
+			if (entry == null)
 				return;
-			var roomModel = roomName.BindingContext as RoomModel;
+			var roomModel = entry.BindingContext as RoomModel;
 			if (roomModel == null)
 				return;
 			// Blank or whitespace-only text fails at once, before the database is queried.
