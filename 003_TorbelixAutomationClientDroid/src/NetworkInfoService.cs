@@ -13,19 +13,19 @@ namespace Torbelix.Automation.Client.Droid
     public class NetworkInfoService : INetworkInfoService
     {
         Context context;
-        private Android.Net.Wifi.WifiManager connectivityManager;
+        private Android.Net.Wifi.WifiManager wifiManager;
         public bool IsWifiEnabled { get; private set; }
         public bool IsWifiConnected { get; private set; }
 
         public NetworkInfoService()
         {
             context = Android.App.Application.Context;
-            connectivityManager = (Android.Net.Wifi.WifiManager)context.GetSystemService(Context.WifiService);
+            wifiManager = (Android.Net.Wifi.WifiManager)context.GetSystemService(Context.WifiService);
 
-            var connectionInfo = connectivityManager.ConnectionInfo;
+            var connectionInfo = wifiManager.ConnectionInfo;
 
             // Enabled needs both a connection info object and the enabled state.
-            IsWifiEnabled = connectionInfo != null && connectivityManager.WifiState == Android.Net.WifiState.Enabled;
+            IsWifiEnabled = connectionInfo != null && wifiManager.WifiState == Android.Net.WifiState.Enabled;
 
             //IsWifiConnected
             IsWifiConnected = connectionInfo != null && !string.IsNullOrWhiteSpace(connectionInfo.BSSID) && connectionInfo.IpAddress > 0;
