@@ -18,9 +18,9 @@ namespace Torbelix.Automation.Client.Droid.Services
         Action runnable;
 
         // flag to ensure the service is only initialised/started once
-        bool __hasStarted;
+        bool hasStarted;
 
-        AutomationAlertsHandler __alertHandler;
+        AutomationAlertsHandler alertHandler;
 
         public override void OnCreate()
         {
@@ -28,9 +28,9 @@ namespace Torbelix.Automation.Client.Droid.Services
 
             Log.Info(TAG, "OnCreate: the service is initializing.");
 
-            __alertHandler = new AutomationAlertsHandler();
-            __alertHandler.InitHandler();
-            __alertHandler.AlertReceived += OnAlertMessageReceived;
+            alertHandler = new AutomationAlertsHandler();
+            alertHandler.InitHandler();
+            alertHandler.AlertReceived += OnAlertMessageReceived;
 
             handler = new Handler();
 
@@ -54,41 +54,39 @@ namespace Torbelix.Automation.Client.Droid.Services
             if (Build.VERSION.SdkInt >= BuildVersionCodes.M && nm.GetActiveNotifications().Any(a => a.Id == e.AlertId))
                 return;
 
-            var m = e;
-
             // Both flags must be set; a message with alerts disabled or a cleared state produces
             // nothing.
-            if (!m.EnableAlerts || !m.AlertState)
+            if (!e.EnableAlerts || !e.AlertState)
                 return;
 
             var title = "Homewise Alert";
 
-            if (m.DeviceType == Pcl.Common.Models.DeviceType.ESP_LaserDevice)
+            if (e.DeviceType == Pcl.Common.Models.DeviceType.ESP_LaserDevice)
             {
                 // Break beam sensor
                 title = "Homewise Laser Security";
                 // The text sent by the device is overwritten for known device types; other types
                 // keep their own AlertMessage under the generic title.
-                m.AlertMessage = "Laser security breached!";
+                e.AlertMessage = "Laser security breached!";
             }
-            else if (m.DeviceType == Pcl.Common.Models.DeviceType.ESP_GasLeakageDetector)
+            else if (e.DeviceType == Pcl.Common.Models.DeviceType.ESP_GasLeakageDetector)
             {
                 // Gas detector
                 title = "Homewise Gas Detector";
-                m.AlertMessage = "Gas detected!";
+                e.AlertMessage = "Gas detected!";
             }
-            else if (m.DeviceType == Pcl.Common.Models.DeviceType.ESP_SmokeDetector)
+            else if (e.DeviceType == Pcl.Common.Models.DeviceType.ESP_SmokeDetector)
             {
                 // Smoke detector
                 title = "Homewise Smoke Detector";
-                m.AlertMessage = "Item detected!";
+                e.AlertMessage = "Item detected!";
             }
 
             if(Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 var notification = new Notification.Builder(this)
                     .SetContentTitle(title)
-                    .SetContentText(m.AlertMessage)
+                    .SetContentText(e.AlertMessage)
                     .SetSmallIcon(Resource.Drawable.ic_stat_notify)
                     .SetShowWhen(true)
                     .SetPriority((int)NotificationPriority.High)
@@ -97,18 +95,18 @@ namespace Torbelix.Automation.Client.Droid.Services
                     .Build();
                 // AlertId doubles as the notification id, so each alert source keeps one
                 // notification slot that later alerts replace.
-                nm.Notify(m.AlertId, notification);
+                nm.Notify(e.AlertId, notification);
             }
             else
             {
                 var notification = new Android.Support.V4.App.NotificationCompat.Builder(this)
                     .SetContentTitle(title)
-                    .SetContentText(m.AlertMessage)
+                    .SetContentText(e.AlertMessage)
                     .SetSmallIcon(Resource.Drawable.ic_stat_notify2)
                     .SetPriority((int)NotificationPriority.High)
                     .SetAutoCancel(true)
                     .Build();
-                nm.Notify(m.AlertId, notification);
+                nm.Notify(e.AlertId, notification);
             }
         }
 
@@ -124,7 +122,7 @@ namespace Torbelix.Automation.Client.Droid.Services
             {
                 // Repeated START intents reach the same instance, so the foreground notification
                 // and the delayed loop are set up once only.
-                if (__hasStarted)
+                if (hasStarted)
                 {
                     Log.Info(TAG, "OnStartCommand: The service is already running.");
                 }
@@ -136,7 +134,7 @@ namespace Torbelix.Automation.Client.Droid.Services
                     // The runnable only reposts itself every 5000 ms, so this loop does no work
                     // beyond keeping a pending callback until OnDestroy removes it.
                     handler.PostDelayed(runnable, 5000);
-                    __hasStarted = true;
+                    hasStarted = true;
                 }
                 // Set on every START, even a repeated one, so the flag stays true while the
                 // service lives.
@@ -150,7 +148,7 @@ namespace Torbelix.Automation.Client.Droid.Services
                 StopSelf();
                 // Cleared here as well as in OnDestroy, so a START arriving before destruction
                 // sets up again.
-                __hasStarted = false;
+                hasStarted = false;
             }
 
             return StartCommandResult.Sticky;
@@ -170,11 +168,11 @@ namespace Torbelix.Automation.Client.Droid.Services
             // Make sure the handler doesn't execute any waiting to process when stopping. 
             handler.RemoveCallbacks(runnable);
 
-            if (__alertHandler != null)
+            if (alertHandler != null)
             {
                 // Unsubscribe before stopping so no alert reaches a destroyed service.
-                __alertHandler.AlertReceived -= OnAlertMessageReceived;
-                __alertHandler.StopHandler();
+                alertHandler.AlertReceived -= OnAlertMessageReceived;
+                alertHandler.StopHandler();
             }
 
             var nm = (NotificationManager)GetSystemService(Context.NotificationService);
@@ -182,7 +180,7 @@ namespace Torbelix.Automation.Client.Droid.Services
             // if StopForeground was not called.
             nm.Cancel(10000);
 
-            __hasStarted = false;
+            hasStarted = false;
             App.IsAlertServiceRunning = false;
             base.OnDestroy();
         }
@@ -214,7 +212,7 @@ namespace Torbelix.Automation.Client.Droid.Services
                     .SetContentText("Homewise Alert service is running.")
                     .SetSmallIcon(Resource.Drawable.ic_stat_notify2)
                     .SetOngoing(true)
-                    .AddAction(BuildStopServiceAction2())    // IMPORATNT: if you delete this action, the notification will not appear and the service will not run in the foreground
+                    .AddAction(BuildSupportStopServiceAction())    // IMPORATNT: if you delete this action, the notification will not appear and the service will not run in the foreground
                     .Build();
 
                 // Enlist this instance of the service as a foreground service
@@ -241,7 +239,7 @@ namespace Torbelix.Automation.Client.Droid.Services
             return builder.Build();
         }
         // Support Notification
-        Android.Support.V4.App.NotificationCompat.Action BuildStopServiceAction2()
+        Android.Support.V4.App.NotificationCompat.Action BuildSupportStopServiceAction()
         {
             var stopServiceIntent = new Intent(this, GetType());
             stopServiceIntent.SetAction("Torbelix.Automation.action.STOP_SERVICE");
